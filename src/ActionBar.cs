@@ -6,6 +6,7 @@ using UnityEngine;
 using TALROVEX;
 using TALROVEX.Facade;
 using Object = UnityEngine.Object;
+using TALROVEX.API.WidgetWeather;
 
 /// <summary>
 /// Runs in the editor as well, so Start, Update and OnGUI also execute outside play mode. Start

@@ -60,7 +60,7 @@ public class AppSettings : MonoBehaviour
     {
         if (_metricUnitsMask == null)
         {
-            _metricUnitsMask = ApplicationSettings.getIntParam(APP_PARAMS_IDS.APP_PARAMS_METRIC_UNITS_MASK,getDefaultMetricUnitsMask());
+            _metricUnitsMask = ApplicationSettings.getIntParam(ConfigParams.METRIC_UNITS,getDefaultMetricUnitsMask());
         }
 
         return (_metricUnitsMask == null) || (_metricUnitsMask == BIT_METRIC_UNITS_TEMPERATURE) || TALROVEX.Utils.Common.IsBitChecked((int)_metricUnitsMask, bit);
@@ -74,7 +74,7 @@ public class AppSettings : MonoBehaviour
         }
         // The whole mask is written back on every change.
         _metricUnitsMask = TALROVEX.Utils.Common.SetBitValue((int)_metricUnitsMask, bit, bitValue);
-        ApplicationSettings.setIntParam(APP_PARAMS_IDS.APP_PARAMS_METRIC_UNITS_MASK, (int)_metricUnitsMask);
+        ApplicationSettings.setIntParam(ConfigParams.METRIC_UNITS, (int)_metricUnitsMask);
     }
 
     public static bool is24HourTimeFormat
@@ -97,7 +97,7 @@ public class AppSettings : MonoBehaviour
         {
             if (_ServiceLaunchIntervalMS == null)
             {
-                _ServiceLaunchIntervalMS = ApplicationSettings.getIntParam(APP_PARAMS_IDS.APP_PARAMS_SERVICE_LAUNCH_INTERVAL, DEFAULT_SERVICE_LAUNCH_INTERVAL_MS);
+                _ServiceLaunchIntervalMS = ApplicationSettings.getIntParam(ConfigParams.SERVICE_LAUNCH_INTERVAL_MS, DEFAULT_SERVICE_LAUNCH_INTERVAL_MS);
             }
             return _ServiceLaunchIntervalMS ?? 0;
         }
@@ -106,7 +106,7 @@ public class AppSettings : MonoBehaviour
             // Cache and storage are updated together, so the getter never rereads storage after a
             // set.
             _ServiceLaunchIntervalMS = value;
-            ApplicationSettings.setIntParam(APP_PARAMS_IDS.APP_PARAMS_SERVICE_LAUNCH_INTERVAL, value);
+            ApplicationSettings.setIntParam(ConfigParams.SERVICE_LAUNCH_INTERVAL_MS, value);
         }
     }
 
@@ -127,11 +127,11 @@ public class AppSettings : MonoBehaviour
     {
         get
         {
-            return ApplicationSettings.getBoolParam(APP_PARAMS_IDS.APP_PARAMS_APSALAR_ENABLED, false);
+            return ApplicationSettings.getBoolParam(ConfigParams.APSALAR_ENABLED, false);
         }
         set
         {
-            ApplicationSettings.setBoolParam(APP_PARAMS_IDS.APP_PARAMS_APSALAR_ENABLED, value);
+            ApplicationSettings.setBoolParam(ConfigParams.APSALAR_ENABLED, value);
         }
     }
 
@@ -139,11 +139,11 @@ public class AppSettings : MonoBehaviour
     {
         get
         {
-            return ApplicationSettings.getBoolParam(APP_PARAMS_IDS.APP_PARAMS_HIDE_STATUSBAR, false);
+            return ApplicationSettings.getBoolParam(ConfigParams.HIDE_STATUS_BAR, false);
         }
         set
         {
-            ApplicationSettings.setBoolParam(APP_PARAMS_IDS.APP_PARAMS_HIDE_STATUSBAR, value);
+            ApplicationSettings.setBoolParam(ConfigParams.HIDE_STATUS_BAR, value);
         }
     }
 
@@ -151,11 +151,11 @@ public class AppSettings : MonoBehaviour
     {
         get
         {
-            return ApplicationSettings.getBoolParam(APP_PARAMS_IDS.APP_PARAMS_TUTORIAL_SHOWN, false);
+            return ApplicationSettings.getBoolParam(ConfigParams.TUTORIAL_SHOWN, false);
         }
         set
         {
-            ApplicationSettings.setBoolParam(APP_PARAMS_IDS.APP_PARAMS_TUTORIAL_SHOWN, value);
+            ApplicationSettings.setBoolParam(ConfigParams.TUTORIAL_SHOWN, value);
         }
     }
 

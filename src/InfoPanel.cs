@@ -1,5 +1,6 @@
 using UnityEngine;
 using TALROVEX;
+using TALROVEX.API.WidgetWeather;
 
 [ExecuteInEditMode]
 public class InfoPanel : MonoBehaviour {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using TALROVEX.API.WidgetWeather;
 
 public class SceneController : MonoBehaviour {
 

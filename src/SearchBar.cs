@@ -3,12 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using TALROVEX;
-using TALROVEX.Localization;
-using TALROVEX.Units;
-using TALROVEX.Aspects;
 using TALROVEX.Facade;
-using TALROVEX.Facade.ApsalarEvents;
-using TALROVEX.Providers;
+using static TALROVEX.Facade.ApsalarEvents;
+using static TALROVEX.Providers;
 
 /// <summary>
 /// Runs in the editor too, so Start, Update and OnGUI also run outside play mode.

@@ -1,7 +1,4 @@
 using UnityEngine;
-using TALROVEX.Foundation;
-using TALROVEX.Units;
-using TALROVEX.Localization;
 
 /// <summary>
 /// One cloud layer per object; it fades in when its cloudiness matches the current weather and
@@ -49,11 +46,12 @@ public class Sky : MonoBehaviour {
 			// The Unknown layer counts as visible until the weather is both known and loaded.
 			layerVisible = thisObjectCloudiness == weatherData.CurrentWeather.cloudiness || isUnknown && !(weatherData.CurrentWeather.known && weatherData.wasLoaded);
 			
-			// Before loading completes, visibility jumps straight to its state with no fade.
-			if (!weatherData.wasLoaded)
+			// The Unknown layer, and every layer before loading completes, jumps straight to its
+			// state with no fade.
+			if (!weatherData.wasLoaded || isUnknown)
             {
                 if (isUnknown)
-                    layerVisibility = 1;
+                    layerVisibility = layerVisible ? 1 : 0;
                 else
                     layerVisibility = 0;
             }

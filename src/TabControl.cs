@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using TALROVEX.Localization; 
 [ExecuteInEditMode]
 public class TabControl : MonoBehaviour
 {

@@ -4,8 +4,9 @@ using System;
 using System.Linq;
 using TALROVEX;
 using TALROVEX.Utils;
-using TALROVEX.Vectors;
+using TALROVEX.API.WidgetWeather;
 
+namespace TALROVEX.API.WidgetWeather {
 /// <summary>
 /// A single forecast moment: raw nullable values plus display strings built from them in the
 /// current unit settings.
@@ -215,6 +216,7 @@ public class Weather {
 		}
 	}
 }
+}
 
 [Serializable()]
 public class WeatherForDay {
@@ -279,7 +281,7 @@ public class WeatherForDay {
 		int? min = null, max = null;
 		if (hourly != null)
 			foreach(var h in hourly) {
-				if (h.Time >= fromTime && h.Time < toTime) {
+				if (h.Time >= (inverted ? fromTime : toTime) && h.Time < (inverted ? toTime : fromTime)) {
 					if (!inverted)
 						continue;
 				} else if (inverted) {
@@ -307,7 +309,7 @@ public class WeatherForDay {
 		WeatherInternalCodes? wic = null;
 		if (hourly != null)
 			foreach(var h in hourly) {
-				if (h.Time >= fromTime && h.Time < toTime) {
+				if (h.Time >= (inverted ? fromTime : toTime) && h.Time < (inverted ? toTime : fromTime)) {
 					if (!inverted)
 						continue;
 				} else if (inverted) {
@@ -387,6 +389,8 @@ public static class WeatherUtils {
 	public static string SpeedToStr(float? speedN) {
 		if (!speedN.HasValue)
 			return string.Empty;
+		// speedN is in m/s (Common.getWindSpeedMeterPerSec); shown in kph or mph.
+		speedN = speedN * 3.6f;
 		var windString = AppSettings.isWindSpeedMetric ? Mathf.Round(speedN ?? 0).ToString() + " " + Kernel._("kph") : Mathf.Round(toMPH(speedN ?? 0)).ToString() + " " + Kernel._("mph");
 		return windString;
 	}

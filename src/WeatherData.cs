@@ -1,9 +1,11 @@
 using System;
 using TALROVEX;
 using TALROVEX.Facade;
-using TALROVEX.Providers;
+using static TALROVEX.Providers;
 using UnityEngine;
 using TALROVEX.Facade.Stubs;
+using Data = TALROVEX.Data;
+using TALROVEX.API.WidgetWeather;
 
 [ExecuteInEditMode]
 public class WeatherData : MonoBehaviour
@@ -532,9 +534,9 @@ public class WeatherData : MonoBehaviour
                 if (message == MESSAGE_TO_UNITY_LANGUAGE_WERE_CHANGED)
                 {
                     OnChangeLanguage();
-                    // Rebuilds the days from the loader's results; this dereferences
-                    // _WeatherManager, which Update sets to null after each finished load.
-                    load_weather_data(); //Загрузить заново, чтобы данные обновились на новом языке.
+                    // Loads again (existing data allowed) so Update rebuilds the days in the new
+                    // language; a load already running does the same when it finishes.
+                    RefreshWeather(true); //Загрузить заново, чтобы данные обновились на новом языке.
                 }
                     
             }

@@ -6,7 +6,6 @@ using System.Collections;
 using UnityEngine;
 
 using TALROVEX;
-using TALROVEX.Vectors;
 using TALROVEX.Utils;
 
 // XML mesh collection management

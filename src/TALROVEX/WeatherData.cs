@@ -44,6 +44,7 @@ namespace TALROVEX
 	public enum WeatherInternalCodes{
 		unknown,
 		clear,
+		Sunshine = clear,
 		fog,
 		low,
 		low_rain,

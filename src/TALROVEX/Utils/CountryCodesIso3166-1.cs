@@ -613,7 +613,7 @@ namespace TALROVEX.Utils {
         // The key before the colon is compared in lower case after trimming.
         if (parts[0].Trim() != code2Lower) return null;
 
-        return parts[1].ToUpper();
+        return parts[1].Trim().ToUpper();
     }
     #endregion
 

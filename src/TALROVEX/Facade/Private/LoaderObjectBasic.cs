@@ -1,5 +1,5 @@
 using System;
-using Providers = TALROVEX.Facade.Providers;
+using Providers = TALROVEX.Providers;
 using Jni = UnityEngine;
 
 namespace TALROVEX.Facade.Private

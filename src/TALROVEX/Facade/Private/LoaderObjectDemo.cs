@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using TALROVEX.Data;
 using TALROVEX.Facade;
 using TALROVEX.Facade.Private;
-using Providers = TALROVEX.Facade.Providers;
+using Providers = TALROVEX.Providers;
 using Jni = UnityEngine;
 
 namespace TALROVEX.Facade.Private
