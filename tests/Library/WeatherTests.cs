@@ -55,6 +55,7 @@ namespace Tests.Library
             Assert.Equal(new TimeSpan(19, 45, 0), day.night.TimeFrom);
             Assert.Equal(4, day.night.temperatureN);
             Assert.Equal("+4", day.night.Weather.temperatureStr);
+            Assert.Equal(WeatherIcons.low_n, day.night.MostExtreamIcon);
         }
 
         [Theory]
