@@ -285,7 +285,9 @@ public static class Scenes
         Go("Directional light", null, new Vector3(0, 50, -50)).AddComponent<Light>();
         var system = Go("System");
         system.AddComponent<EarthSceneController>().rotationSpeed = 10;
-        AddRenderer(Go("Earth", system), Mat("Earth", Color.white));
+        var earth = Go("Earth", system);
+        earth.AddComponent<MeshFilter>().mesh = new Mesh();
+        AddRenderer(earth, Mat("Earth", Color.white));
     }
 
     static void BuildITween()

@@ -654,6 +654,7 @@ public class ActionBar : MonoBehaviour
         } else {
             errorVisible     = true;
             lastErrorContent = new GUIContent(Kernel._("Can not remove"), currentLocationIcon, Kernel._("Current location can not be removed"));
+            messageboxButtons = MessageBox.Buttons.Ok;
         }
     }
 

@@ -222,8 +222,8 @@ public class SceneController : MonoBehaviour {
 
     public System.DateTime GetSelectedTime()
     {
-        // selectedDay counts days from the current local time, including its fractional part.
-        return CurrentTime.AddDays(selectedDay);
+        // selectedDay counts days from the local midnight of today, including its fractional part.
+        return CurrentTime.Date.AddDays(selectedDay);
     }
 
 	void Update () {

@@ -52,7 +52,7 @@ namespace Servers
 
     public static class Places
     {
-        /// <summary>Name, region, country (as CountyCodesIso3166_1 knows them), latitude, longitude, standard UTC offset in hours.</summary>
+        /// <summary>Name, region (null where the geocoder gives none), country (as CountyCodesIso3166_1 knows them, but Kosovo, which has no ISO 3166-1 code), latitude, longitude, standard UTC offset in hours.</summary>
         public static readonly Place[] All = new Place[]
         {
             new Place("Moscow", "Moscow", "Russia", 55.7558, 37.6173, 3),
@@ -66,6 +66,8 @@ namespace Servers
             new Place("Berlin", "Berlin", "Germany", 52.5200, 13.4050, 1),
             new Place("Madrid", "Madrid", "Spain", 40.4168, -3.7038, 1),
             new Place("Rome", "Lazio", "Italy", 41.9028, 12.4964, 1),
+            new Place("Monaco", null, "Monaco", 43.7384, 7.4246, 1),
+            new Place("Pristina", "Pristina", "Kosovo", 42.6629, 21.1655, 1),
             new Place("Oslo", "Oslo", "Norway", 59.9139, 10.7522, 1),
             new Place("Reykjavik", "Capital Region", "Iceland", 64.1466, -21.9426, 0),
             new Place("Istanbul", "Istanbul", "Turkey", 41.0082, 28.9784, 3),

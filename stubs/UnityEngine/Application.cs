@@ -25,7 +25,7 @@ namespace UnityEngine
         }
 
         public static void LoadLevel(string name) { Host.LoadLevel(name); }
-        public static void OpenURL(string url) { Host.Device("open url " + url); }
+        public static void OpenURL(string url) { Host.Device("openUrl " + url); }
         public static void CaptureScreenshot(string filename) { Host.Device("screenshot " + filename); }
     }
 

@@ -251,8 +251,10 @@ namespace UnityEngine
         }
 
         // The control's rectangle on the screen: group offset, then GUI.matrix (bounding box when rotated).
+        // An endless side (a height divided by a zero scale) is kept finite: Unity clips in GUI space, so it never meets the matrix.
         static Rect ToScreen(Rect r)
         {
+            r = new Rect(r.x, r.y, Math.Min(r.width, 1e6f), Math.Min(r.height, 1e6f));
             float x0 = float.MaxValue, y0 = float.MaxValue, x1 = float.MinValue, y1 = float.MinValue;
             for (int i = 0; i < 4; i++)
             {

@@ -23,6 +23,8 @@
 //     text NAME "text"                                     enabled GUIText of active objects
 //     object Sun|Moon at (x, y, z)
 //     landmark NAME at (x, y, z) active|inactive [CHILD on|off ...]   objects with a component named Landmark
+//     mesh NAME rotation (x, y, z) depth D                 active objects with a MeshFilter: world euler angles and the
+//                                                          mesh's extent along its own z (a flat quad 0, a waving cloth more)
 //     ambient (r, g, b, a) fog (r, g, b, a) fog end E [skybox _Prop=(r, g, b, a) ...]
 using System;
 using System.Collections.Generic;
@@ -252,6 +254,19 @@ namespace UnityEngine
                 string line = "  landmark " + go.name + " at " + go.transform.position + (go.activeInHierarchy ? " active" : " inactive");
                 foreach (Transform child in go.transform.children) line += " " + child.gameObject.name + (child.gameObject.activeSelf ? " on" : " off");
                 sb.AppendLine(line);
+            }
+            foreach (GameObject go in Engine.Objects())
+            {
+                MeshFilter mf = go.GetComponent<MeshFilter>();
+                if (mf == null || mf.mesh == null || !go.activeInHierarchy) continue;
+                float minZ = 0f, maxZ = 0f;
+                Vector3[] vertices = mf.mesh.vertices;
+                for (int i = 0; i < vertices.Length; i++)
+                {
+                    if (i == 0 || vertices[i].z < minZ) minZ = vertices[i].z;
+                    if (i == 0 || vertices[i].z > maxZ) maxZ = vertices[i].z;
+                }
+                sb.AppendLine("  mesh " + go.name + " rotation " + go.transform.eulerAngles + " depth " + F(maxZ - minZ));
             }
             sb.AppendLine("  ambient " + C(RenderSettings.ambientLight) + " fog " + C(RenderSettings.fogColor) + " fog end " + F(RenderSettings.fogEndDistance)
                           + (RenderSettings.skybox != null ? " skybox" + MaterialText(RenderSettings.skybox, false) : string.Empty));

@@ -16,6 +16,7 @@ namespace com.jalnovex.weather3d
         public const int ERROR_NOT_LOADING = 65547;
         public const int ERROR_CANCELED = 65549;
         public const int ERROR_DATA_NOT_FOUND = 65499;
+        public const int ERROR_NO_INTERNET_CONNECTION = 65498;
         public const int ERROR_FIND_CURRENT_COORDINATES = 65496;
 
         /// <summary>How long (engine time, seconds) a load stays LOADING, so that refresh and cancel can be seen.</summary>
@@ -55,8 +56,8 @@ namespace com.jalnovex.weather3d
                 {
                     return _Status;
                 }
-                Answer failure;
-                Func<Answer> work = Start(out failure);
+                Answer failure = new Answer(null, ERROR_NO_INTERNET_CONNECTION);
+                Func<Answer> work = PluginFacade.GetSetting(PluginFacade.DEVICE_NETWORK) == "0" ? null : Start(out failure);
                 _Task = work != null ? Task.Run(work) : Task.FromResult(failure);
                 _Status = LOADING;
                 _ErrorCode = NO_ERRORS;
@@ -132,6 +133,7 @@ namespace com.jalnovex.weather3d
                 case ERROR_CANCELED: return "Canceled";
                 case ERROR_DATA_NOT_FOUND: return "Data not found";
                 case ERROR_FIND_CURRENT_COORDINATES: return "Can't find current coordinates";
+                case ERROR_NO_INTERNET_CONNECTION: return "No Internet connection";
                 default: return null;
             }
         }

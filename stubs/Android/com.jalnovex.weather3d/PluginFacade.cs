@@ -13,6 +13,12 @@ namespace com.jalnovex.weather3d
         /// </summary>
         public const int DEVICE_GPS = 100;
 
+        /// <summary>
+        /// Setting id of the phone's Internet connection (e.g. `setting 101 0`): "0" = offline, so every load fails with
+        /// ERROR_NO_INTERNET_CONNECTION, as the phone's loaders do; never set or any other value: online.
+        /// </summary>
+        public const int DEVICE_NETWORK = 101;
+
         /// <summary>Tests only: the PRO unlocker is installed.</summary>
         public static bool Pro;
 
