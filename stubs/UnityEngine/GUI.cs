@@ -219,7 +219,8 @@ namespace UnityEngine
             clips.Clear();
             clip = new Clip { offset = Vector2.zero, screen = new Rect(0, 0, Screen.width, Screen.height) };
             nextControlName = null;
-            GUIUtility.idBase = b.id * 10000;
+            // Object ids keep growing over the runs of one process; kept below 214748 so that the base stays a positive int.
+            GUIUtility.idBase = b.id % 200000 * 10000;
             GUIUtility.idCount = 0;
             GUILayout.Reset();
         }

@@ -16,10 +16,28 @@ namespace Tests.Game
         public const string DeviceGps = "setting 100 ";
 
         /// <summary>
+        /// UTC when the last Run began. The game reads the real clock (the phone's local time, a place's UTC plus
+        /// its offset), and Run ends within the minute it began, so the days and times it showed are this moment's.
+        /// </summary>
+        public static DateTime RunAt;
+
+        /// <summary>
         /// Lines of `settings` are runner commands given before the game starts (the phone's state
         /// when it is opened); `script` is what a person does afterwards. Returns all it printed.
         /// </summary>
         public static string Run(string script, string settings = TutorialShown, bool debug = false)
+        {
+            // A run during which a new minute (so perhaps a new day or hour somewhere) began is done again.
+            while (true)
+            {
+                RunAt = DateTime.UtcNow;
+                string output = RunOnce(script, settings, debug);
+                if (DateTime.UtcNow.Ticks / TimeSpan.TicksPerMinute == RunAt.Ticks / TimeSpan.TicksPerMinute)
+                    return output;
+            }
+        }
+
+        static string RunOnce(string script, string settings, bool debug)
         {
             Host.Reset();
             foreach (var name in new[] { "_metricUnitsMask", "_ServiceLaunchIntervalMS", "_is24HourTimeFormat" })

@@ -169,12 +169,11 @@ namespace Tests.Game
             // Honolulu (UTC-10) is far from the machine's zone; its days and clock are its own.
             string output = Game.Run(AddLocation + "\ntype Honolulu\nwait 3\nscreen", InParis);
             string s = Game.Screens(output).Single();
-            DateTime local = DateTime.UtcNow.AddHours(-10);
+            DateTime local = Game.RunAt.AddHours(-10);
 
             Assert.Contains("button \"Honolulu\" at 88,0", s);
             Assert.Contains("button \"" + local.ToString("dddd, MMM d", CultureInfo.InvariantCulture) + "\"", s);
-            string[] clock = { local.ToString("HH:mm", CultureInfo.InvariantCulture), local.AddMinutes(-1).ToString("HH:mm", CultureInfo.InvariantCulture) };
-            Assert.Contains(clock, t => s.Contains("button \"" + t + "\" at 24,156"));
+            Assert.Contains("button \"" + local.ToString("HH:mm", CultureInfo.InvariantCulture) + "\" at 24,156", s);
             Assert.Contains("label \"Today, " + local.ToString("ddd d", CultureInfo.InvariantCulture) + "\" at 0,1068", s);
             Assert.Contains("label \"" + local.AddDays(1).ToString("ddd d", CultureInfo.InvariantCulture) + "\" at 180,1068", s);
             Assert.Matches("button \"[+-]?\\d+°\"", s);
@@ -258,7 +257,7 @@ namespace Tests.Game
             string s = Game.Screens(output).Single();
 
             Assert.Contains("button \"Paris\" at 88,0", s);
-            Assert.Contains("button \"" + DateTime.UtcNow.AddHours(1).ToString("dddd, MMM d", CultureInfo.InvariantCulture) + "\"", s);
+            Assert.Contains("button \"" + Game.RunAt.AddHours(1).ToString("dddd, MMM d", CultureInfo.InvariantCulture) + "\"", s);
             Assert.Contains("button \"just updated\"", s);
             Assert.Contains("label \"Today, ", s);
             Game.NoError(output);
@@ -295,7 +294,7 @@ namespace Tests.Game
             Assert.Contains("button \"Navigating...\" at 88,0", s[0]);
             Assert.Contains("button \"Tokyo\" at 88,0", s[1]);
             Assert.Contains("button \"just updated\"", s[1]);
-            Assert.Contains("label \"Today, " + DateTime.UtcNow.AddHours(9).ToString("ddd d", CultureInfo.InvariantCulture) + "\"", s[1]);
+            Assert.Contains("label \"Today, " + Game.RunAt.AddHours(9).ToString("ddd d", CultureInfo.InvariantCulture) + "\"", s[1]);
             Assert.Equal(new[] { "\"Tokyo\" [ActionBar_currentLocationIcon]", "\"Demo City\" [ActionBar_locationIcon]",
                 "\"Add location\" [ActionBar_addLocationIcon]" }, PlaceList(s[2]));
             Game.NoError(output);
@@ -310,7 +309,7 @@ namespace Tests.Game
             // The place's clock passes midnight: the day of the last load is no longer its day.
             var weatherData = GameObject.Find("WeatherData").GetComponent<WeatherData>();
             typeof(WeatherData).GetField("_lastDateDayWeatherUpdatedFor", BindingFlags.NonPublic | BindingFlags.Instance)
-                .SetValue(weatherData, DateTime.UtcNow.AddHours(1).AddDays(-1).Day);
+                .SetValue(weatherData, Game.RunAt.AddHours(1).AddDays(-1).Day);
             string after = Game.Continue("wait 0.1\nscreen\nwait 1\nscreen");
             string[] s = Game.Screens(after);
 

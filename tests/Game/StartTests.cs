@@ -26,10 +26,10 @@ namespace Tests.Game
         const string Day3Afternoon = "click 653 1200";  // day 3.63, 15:00
         const string Day3Noon = "click 630 1200";       // day 3.5, the fourth day
 
-        // The demo city's days are the phone's own dates.
-        static string LongDay(int day) { return DateTime.Today.AddDays(day).ToString("dddd, MMM d", CultureInfo.InvariantCulture); }
-        static string LongDayFromNow(double days) { return DateTime.Now.AddDays(days).ToString("dddd, MMM d", CultureInfo.InvariantCulture); }
-        static string ShortDay(int day) { return DateTime.Today.AddDays(day).ToString("ddd d", CultureInfo.InvariantCulture); }
+        // The demo city's days are the phone's own dates: its clock during the last run, and days from it.
+        static DateTime Phone() { return Game.RunAt.ToLocalTime(); }
+        static string LongDay(double days) { return Phone().AddDays(days).ToString("dddd, MMM d", CultureInfo.InvariantCulture); }
+        static string ShortDay(int day) { return Phone().AddDays(day).ToString("ddd d", CultureInfo.InvariantCulture); }
 
         static float SunX(string screen)
         {
@@ -74,7 +74,7 @@ namespace Tests.Game
             Assert.DoesNotContain("renderer Snow", s);
             Assert.DoesNotContain("renderer Fog", s);
             Assert.DoesNotContain("renderer UnknownParticles", s);
-            DateTime now = DateTime.Now;
+            DateTime now = Phone();
             float expectedSunX = ((now.Hour + now.Minute / 60f) / 24 * 2 - 1) * 500;
             Assert.InRange(SunX(s), expectedSunX - 5, expectedSunX + 5);
             Game.NoError(output);
@@ -93,12 +93,12 @@ namespace Tests.Game
             Assert.Equal(12, s.Length);
 
             Assert.Contains("label [Tutorial_cursor]", s[0]);                       // 2 s: the cursor shows
-            Assert.Contains("button \"" + LongDayFromNow(0.8) + "\"", s[1]);       // 4.5 s: swiped 0.8 day on
+            Assert.Contains("button \"" + LongDay(0.8) + "\"", s[1]);               // 4.5 s: swiped 0.8 day on
             Assert.Contains("button [InfoPanel_goNowIcon]", s[1]);
-            Assert.Contains("button \"" + LongDayFromNow(1.6) + "\"", s[2]);       // 6.5 s: and on
+            Assert.Contains("button \"" + LongDay(1.6) + "\"", s[2]);               // 6.5 s: and on
             Assert.Contains("button [InfoPanel_exitFullscreenIcon]", s[3]);         // 9 s: fullscreen
             Assert.DoesNotContain("button \"Demo City\"", s[3]);
-            Assert.Contains("button \"" + LongDayFromNow(0.8) + "\"", s[4]);       // 10.5 s: swiped back
+            Assert.Contains("button \"" + LongDay(0.8) + "\"", s[4]);               // 10.5 s: swiped back
             Assert.Contains("button [InfoPanel_fullscreenIcon]", s[5]);             // 13 s: fullscreen off
             Assert.Contains("button \"Demo City\"", s[5]);
             Assert.Contains("button \"" + LongDay(0) + "\"", s[6]);                 // 15 s: Now
