@@ -28,8 +28,10 @@ namespace Tests.Game
 
         // The demo city's days are the phone's own dates: its clock during the last run, and days from it.
         static DateTime Phone() { return Game.RunAt.ToLocalTime(); }
-        static string LongDay(double days) { return Phone().AddDays(days).ToString("dddd, MMM d", CultureInfo.InvariantCulture); }
+        static string LongDay(int day) { return Phone().AddDays(day).ToString("dddd, MMM d", CultureInfo.InvariantCulture); }
         static string ShortDay(int day) { return Phone().AddDays(day).ToString("ddd d", CultureInfo.InvariantCulture); }
+        // The day a selected day (days from the phone's midnight, as the scene keeps it: a float) falls in.
+        static string LongDayOf(float selectedDay) { return LongDay((int)Math.Floor(selectedDay)); }
 
         static float SunX(string screen)
         {
@@ -91,14 +93,17 @@ namespace Tests.Game
                 Game.DeviceGps + "55.75,37.62");
             string[] s = Game.Screens(output);
             Assert.Equal(12, s.Length);
+            // The tour's swipes move the selected day, which starts at the time of day to the minute, by 0.8.
+            DateTime phone = Phone();
+            float now = (phone.Hour + (float)phone.Minute / 60) / 24, on = now + 0.8f, further = on + 0.8f, back = further - 0.8f;
 
             Assert.Contains("label [Tutorial_cursor]", s[0]);                       // 2 s: the cursor shows
-            Assert.Contains("button \"" + LongDay(0.8) + "\"", s[1]);               // 4.5 s: swiped 0.8 day on
+            Assert.Contains("button \"" + LongDayOf(on) + "\"", s[1]);              // 4.5 s: swiped 0.8 day on
             Assert.Contains("button [InfoPanel_goNowIcon]", s[1]);
-            Assert.Contains("button \"" + LongDay(1.6) + "\"", s[2]);               // 6.5 s: and on
+            Assert.Contains("button \"" + LongDayOf(further) + "\"", s[2]);         // 6.5 s: and on
             Assert.Contains("button [InfoPanel_exitFullscreenIcon]", s[3]);         // 9 s: fullscreen
             Assert.DoesNotContain("button \"Demo City\"", s[3]);
-            Assert.Contains("button \"" + LongDay(0.8) + "\"", s[4]);               // 10.5 s: swiped back
+            Assert.Contains("button \"" + LongDayOf(back) + "\"", s[4]);            // 10.5 s: swiped back
             Assert.Contains("button [InfoPanel_fullscreenIcon]", s[5]);             // 13 s: fullscreen off
             Assert.Contains("button \"Demo City\"", s[5]);
             Assert.Contains("button \"" + LongDay(0) + "\"", s[6]);                 // 15 s: Now
