@@ -37,6 +37,7 @@ public class Lightning : MonoBehaviour {
 			if(striking) {
 				StopCoroutine("Strike");
 				striking = false;
+				SetVisible(false);
 			}
 		}
 	}

@@ -239,7 +239,7 @@ public class SearchBar : MonoBehaviour
                         {
                             case tlast_error_codes.ERROR_CANCELED:
                                 ShowKeyboard();
-                                break;
+                                return;
                             case tlast_error_codes.ERROR_TIMEOUT:
                                 errorTitle = Kernel._("Server not responding");
                                 errorMessage = Kernel._("Please check your Internet connection");

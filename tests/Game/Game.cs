@@ -46,6 +46,7 @@ namespace Tests.Game
             // The demo forecast is generated once per process (its observation time is "now" then).
             typeof(TALROVEX.Facade.Private.LoaderObjectDemo).GetField("_JsonRW", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Popup.scrollPosition = Vector2.zero;
+            UnityEngine.Random.InitState(0);
             Scenes.Register();
             var output = new StringWriter();
             Host.Run(new string[0], new StringReader(settings ?? ""), new StringWriter());

@@ -102,12 +102,14 @@ namespace Tests.Game
         [Fact]
         public void ATapOnTheSearchingBoxCancelsTheSearch()
         {
-            string output = Game.Run(AddLocation + "\ntype Tokyo\n" + SearchingBox + "\nwait 1\nscreen\n" + SearchOk + "\nwait 1\n" + SearchBack
+            string output = Game.Run(AddLocation + "\ntype Tokyo\n" + SearchingBox + "\nwait 1\nscreen\n" + SearchBack
                 + "\nwait 1\n" + Title + "\nwait 1\nscreen", InParis);
             string[] s = Game.Screens(output);
 
-            // The search bar stays with the typed name; nothing was found or added.
+            // Back to typing the same name, with no error box; nothing was found or added.
             Assert.DoesNotContain("Searching for location", s[0]);
+            Assert.DoesNotContain("Unknown error", s[0]);
+            Assert.Contains("keyboard \"Tokyo\"", s[0]);
             Assert.Contains("button \"Tokyo\" at 120,0", s[0]);
             Assert.Contains("button \"Paris\" at 88,0", s[1]);
             Assert.Equal(new[] { "\"Paris\" [ActionBar_currentLocationIcon]", "\"Demo City\" [ActionBar_locationIcon]",

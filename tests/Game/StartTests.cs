@@ -238,6 +238,21 @@ namespace Tests.Game
             Assert.All(Game.Screens(calm), screen => Assert.Contains("light Lightning off", screen));
             Assert.All(Game.Screens(calm), screen => Assert.DoesNotContain("renderer LightningPlane", screen));
             Game.NoError(storm + calm);
+
+            // The storm hour is left (a tap on Now) while a flash is lit, at each of the first flashes in turn:
+            // the flash goes off with the storm.
+            for (int flash = 1; flash <= 8; flash++)
+            {
+                Game.Run("wait 1\n" + TomorrowNoon, FirstRun);
+                int seen = 0;
+                for (int frame = 0; seen < flash && frame < 900; frame++)
+                    if (Game.Continue("wait 0.0333\nscreen").Contains("light Lightning on")) seen++;
+                Assert.Equal(flash, seen);
+                string left = Game.Continue("click 72 196\nwait 10\nscreen");
+                Assert.Contains("light Lightning off", left);
+                Assert.DoesNotContain("renderer Lightning", left);
+                Game.NoError(left);
+            }
         }
 
         [Fact]

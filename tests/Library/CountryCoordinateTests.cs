@@ -13,6 +13,7 @@ namespace Tests.Library
         [Theory]
         [InlineData("France", "FRA")]
         [InlineData("russian federation", "RUS")]
+        [InlineData("North Korea", "PRK")]
         [InlineData("DE", "DEU")]
         [InlineData("Fran", null)]
         [InlineData("Zzyzx", null)]

@@ -210,7 +210,7 @@ namespace TALROVEX.Utils {
                     "norfolk island :nfk",
                     "northern mariana islands :mnp",
                     "norway :nor",
-                    "notrh korea :prk",
+                    "north korea :prk",
                     "oman :omn",
                     "pakistan :pak",
                     "palau :plw",
