@@ -25,6 +25,8 @@ namespace Tests.Game
         const string Day2Noon = "click 450 1200";       // day 2.5
         const string Day3Afternoon = "click 653 1200";  // day 3.63, 15:00
         const string Day3Noon = "click 630 1200";       // day 3.5, the fourth day
+        // The info panel's Now button (shown while another hour is selected).
+        const string Now = "click 72 196";
 
         // The demo city's days are the phone's own dates: its clock during the last run, and days from it.
         static DateTime Phone() { return Game.RunAt.ToLocalTime(); }
@@ -150,7 +152,7 @@ namespace Tests.Game
                 TomorrowNoon + "\nwait 2\nscreen\n" +                  // the days strip: noon tomorrow
                 "drag 360 400 360 800\nwait 1\nscreen\n" +           // pulled down: the view tilts, the panel hides
                 "drag 360 800 360 400\nwait 1\nscreen\n" +           // pushed up: back
-                "click 72 196\nwait 1\nscreen",                      // Now
+                Now + "\nwait 1\nscreen",
                 FirstRun);
             string[] s = Game.Screens(output);
 
@@ -248,7 +250,7 @@ namespace Tests.Game
                 for (int frame = 0; seen < flash && frame < 900; frame++)
                     if (Game.Continue("wait 0.0333\nscreen").Contains("light Lightning on")) seen++;
                 Assert.Equal(flash, seen);
-                string left = Game.Continue("click 72 196\nwait 10\nscreen");
+                string left = Game.Continue(Now + "\nwait 10\nscreen");
                 Assert.Contains("light Lightning off", left);
                 Assert.DoesNotContain("renderer Lightning", left);
                 Game.NoError(left);
