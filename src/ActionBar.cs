@@ -423,7 +423,7 @@ public class ActionBar : MonoBehaviour
 
     public void ShowMessagebox(string title, string message, Texture2D icon, MessageBox.Buttons buttons)
     {
-        GUIContent content = new GUIContent(weatherData.errTitle, searchBar.errorIcon, weatherData.errMessage);
+        GUIContent content = new GUIContent(title, icon, message);
         ShowMessagebox(content, buttons);
     }
 
@@ -525,18 +525,20 @@ public class ActionBar : MonoBehaviour
         yield return new WaitForSeconds(0.1f);
         fadeScreen.FadeIn(0.6f, Color.white);
         yield return new WaitForSeconds(0.7f);
-        ShareWeatherImage();
+        StartCoroutine(ShareWeatherImage());
     }
 
     /// <summary>
     /// Requires a selected location. The shared path assumes the relative screenshot name is
-    /// written under persistentDataPath.
+    /// written under persistentDataPath; it is written at the end of the frame, so sharing waits
+    /// for the next one.
     /// </summary>
-    private void ShareWeatherImage()
+    private IEnumerator ShareWeatherImage()
     {
         string imageFileName = "3DWeather.png";
 
         Application.CaptureScreenshot(imageFileName);
+        yield return null;
 
         Weather weather = weatherData.CurrentWeather;
         string  share   = Kernel._("Weather in") + " " + weatherData.SelectedLocation.AreaName + ", " + weatherData.SelectedLocation.Country;
@@ -723,7 +725,7 @@ public class ActionBar : MonoBehaviour
                 {
                     locationName = location.AreaName;
                 }
-                locations[i] = new GUIContent(locationName, location.IsCurrent ? currentLocationIcon : locationIcon, location.LocationId);
+                locations[i] = new GUIContent(locationName, location != null && location.IsCurrent ? currentLocationIcon : locationIcon, location != null ? location.LocationId : null);
 
                 maxPopupWidth = Mathf.Max(maxPopupWidth, menuItemStyle.CalcSize(locations[i]).x);
             }

@@ -13,7 +13,8 @@ public class FadeScreen : MonoBehaviour {
 	
 	void SetFadeColor( Color color ) {
 		fadeColor = color;
-		fadeTexture = new Texture2D( 1, 1, TextureFormat.ARGB32, false );
+		if( fadeTexture == null )
+			fadeTexture = new Texture2D( 1, 1, TextureFormat.ARGB32, false );
 		fadeTexture.SetPixel( 0, 0, color );
 		fadeTexture.Apply();
 	}

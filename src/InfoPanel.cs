@@ -224,7 +224,8 @@ public class InfoPanel : MonoBehaviour {
 			);
 			// Turns the arrow toward the wind direction at most 180 degrees per second along the
 			// shortest way round.
-			windArrowRotationAngle = Mathf.MoveTowardsAngle(windArrowRotationAngle, (float)weather.windDirectionN, Time.deltaTime*180.0f);
+			if (Event.current.type == EventType.Repaint)
+				windArrowRotationAngle = Mathf.MoveTowardsAngle(windArrowRotationAngle, (float)weather.windDirectionN, Time.deltaTime*180.0f);
 			GUIUtility.RotateAroundPivot(windArrowRotationAngle, windArrowPivotPoint);
 
 			// Below 1 unit of wind speed a no-wind icon replaces the arrow.

@@ -9,6 +9,7 @@ public class Popup {
 	static int popupListHash 				= "PopupList".GetHashCode ();
     public static Vector2 scrollPosition 	= Vector2.zero;
 	static Vector2	oldMousePosition;
+	static Vector2	pressScrollPosition;
 	static string debugStr;
 
 	/// <summary>
@@ -48,6 +49,7 @@ public class Popup {
                         showList = true;
                     }
 					oldMousePosition = evt.mousePosition;
+					pressScrollPosition = scrollPosition;
 
 					Kernel.LogInfo ("mouseDown " + controlID);
                     break;
@@ -66,7 +68,7 @@ public class Popup {
 					if (scrDpi == 0) 
 						scrDpi = 240;
 					
-					if (Mathf.Abs(scrollPosition.y) > scrDpi/5 )
+					if (Mathf.Abs(scrollPosition.y - pressScrollPosition.y) > scrDpi/5 )
 					{
 						Kernel.LogInfo ("scrollPosition.y: " + scrollPosition.y);
 						Event.current.Use();

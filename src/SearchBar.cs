@@ -403,7 +403,7 @@ public class SearchBar : MonoBehaviour
                 }
 
                 GUI.SetNextControlName("TF");
-                locationInputString = GUI.TextField(inputBoxRect, locationInputString, 32, titleStyle).Trim();
+                locationInputString = GUI.TextField(inputBoxRect, locationInputString, 32, titleStyle).TrimStart();
 
                 // Focus is forced back only while no popup is shown, so popups keep input.
                 if (!searchingVisible && !errorVisible && !locationsVisible)

@@ -125,9 +125,9 @@ public class Weather {
 		// Categorical values cannot be averaged, so they come from whichever candidate is closer
 		// in time.
 		WeatherInternalCode = get_nearest(delta_utc_seconds, delta_utc_seconds2, wc_nearest.getInternalWeatherCode(), wc_nearest2.getInternalWeatherCode());
-		// Icons use the default sunrise and sunset, not the day's own times; Value throws if the
-		// chosen icon lookup gives null.
-		weatherIcon = get_nearest(delta_utc_seconds, delta_utc_seconds2, WeatherCodeIcon.getDayAndNightIconsByWeatherCode(wc_nearest.getInternalWeatherCode(), Time, DateTimeUtils.getDefaultSunSet(), DateTimeUtils.getDefaultSunRize()), WeatherCodeIcon.getDayAndNightIconsByWeatherCode(wc_nearest2.getInternalWeatherCode(), Time, DateTimeUtils.getDefaultSunSet(), DateTimeUtils.getDefaultSunRize())).Value;
+		// Icons use the default sunrise and sunset, not the day's own times; a code with no icon
+		// gives the unknown icon.
+		weatherIcon = get_nearest(delta_utc_seconds, delta_utc_seconds2, WeatherCodeIcon.getDayAndNightIconsByWeatherCode(wc_nearest.getInternalWeatherCode(), Time, DateTimeUtils.getDefaultSunSet(), DateTimeUtils.getDefaultSunRize()), WeatherCodeIcon.getDayAndNightIconsByWeatherCode(wc_nearest2.getInternalWeatherCode(), Time, DateTimeUtils.getDefaultSunSet(), DateTimeUtils.getDefaultSunRize())) ?? WeatherIcons.unknown;
 
 		temperatureN = get_average(delta_utc_seconds, delta_utc_seconds2, wc_nearest.getInt(IWeatherForSingleDate.tint_param.temperature), wc_nearest2.getInt(IWeatherForSingleDate.tint_param.temperature));
 		windN = get_average(delta_utc_seconds, delta_utc_seconds2, wc_nearest.getFloat(IWeatherForSingleDate.tfloat_param.wind), wc_nearest2.getFloat(IWeatherForSingleDate.tfloat_param.wind));
@@ -416,9 +416,9 @@ public static class WeatherUtils {
 	public static string GetWindDirectionAbbr(float? direction) {
 		if (!direction.HasValue)
 			return "-";
-		// Sectors are 45 degrees, rounded up: 10 gives index 1 (NE), 0 gives N; 350 gives 8, the
-		// second N entry that keeps the index in range.
-		int i = Mathf.CeilToInt(Mathf.Repeat(direction ?? 0.0f, 360f) / 45f);
+		// Sectors are 45 degrees around each direction: 10 gives index 0 (N), 100 gives 2 (E); 350
+		// gives 8, the second N entry that keeps the index in range.
+		int i = Mathf.RoundToInt(Mathf.Repeat(direction ?? 0.0f, 360f) / 45f);
 		return directionAbbreviatures[i];
 	}
 }

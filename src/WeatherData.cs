@@ -362,11 +362,11 @@ public class WeatherData : MonoBehaviour
     public string GetCurrentDayTime()
     {
         // Time of day from the fractional part, e.g. 2.55 gives 13.2 h, shown "13:12"; minutes are
-        // not zero-padded, so 9:05 shows "9:5".
+        // zero-padded, so 9:05 shows "9:05".
         float time = Mathf.Repeat(CurrentDay, 1) * 24;
         float hours = Mathf.Floor(time);
         float minutes = Mathf.Floor((time - hours) * 60);
-        return hours.ToString() + ':' + minutes.ToString();        
+        return hours.ToString() + ':' + minutes.ToString("00");        
     }
 
     private void load_weather_data()

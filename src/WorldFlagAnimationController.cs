@@ -74,6 +74,7 @@ public class WorldFlagAnimationController : MonoBehaviour
             if (!doubleSided)
             {
                 Destroy(transform.FindChild("double").gameObject);
+                meshDouble = null;
             }
             else if (transform.FindChild("double") == null)
             {

@@ -105,7 +105,7 @@ public class WorldFlagMain : MonoBehaviour
 
     public string RandomFlag()
     {
-        return this.flagIndexes[(int)Mathf.Floor(UnityEngine.Random.value * (float)this.flagIndexes.Length)];
+        return this.flagIndexes[UnityEngine.Random.Range(0, this.flagIndexes.Length)];
     }
 
     public Vector2 GetTextureOffset(int idx)

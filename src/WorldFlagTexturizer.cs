@@ -16,7 +16,7 @@ public class WorldFlagTexturizer : MonoBehaviour
 
     void Start()
     {
-        flagCode = string.Empty;
+        flagCode = flagCode ?? string.Empty;
         renderer = this.transform.GetComponentInChildren(typeof(MeshRenderer)) as MeshRenderer;
         textures = GameObject.Find("WorldFlags");
 

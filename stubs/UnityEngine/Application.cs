@@ -26,7 +26,9 @@ namespace UnityEngine
 
         public static void LoadLevel(string name) { Host.LoadLevel(name); }
         public static void OpenURL(string url) { Host.Device("openUrl " + url); }
-        public static void CaptureScreenshot(string filename) { Host.Device("screenshot " + filename); }
+        // As in Unity, the screenshot is written at the end of the frame, after its rendering.
+        internal static string pendingScreenshot;
+        public static void CaptureScreenshot(string filename) { pendingScreenshot = filename; }
     }
 
     public static class Screen

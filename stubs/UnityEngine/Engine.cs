@@ -328,6 +328,8 @@ namespace UnityEngine
             foreach (Event e in events) OnGUI(e);
             OnGUI(new Event(EventType.Repaint, events.Count > 0 ? events[events.Count - 1].screenPosition : MouseScreen(), KeyCode.None));
             GUI.lastDrawn = GUI.drawn;
+            if (Application.pendingScreenshot != null) Host.Device("screenshot " + Application.pendingScreenshot);
+            Application.pendingScreenshot = null;
         }
 
         // Start comes before a script's first FixedUpdate, Update, LateUpdate or OnGUI, whenever it is first enabled.

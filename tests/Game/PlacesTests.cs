@@ -166,6 +166,25 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void ALongPlaceListScrollsAndATapThatShakesALittleStillChoosesARow()
+        {
+            Game.Run("wait 1", InParis);
+            // Twelve more places saved on the phone: the list is longer than the screen.
+            new com.jalnovex.weather3d.LocationsManager(null).addLocations(Servers.JsonLLText.Write(
+                Servers.Places.All.Where(p => p.Name != "Paris").Take(12).Select(p => p.ToJsonItem(false)).ToList()));
+            string output = Game.Continue("notify 1\nwait 1\n" + Title + "\nwait 1\ndrag 300 900 300 500\nwait 1\nscreen\n"
+                + "drag 300 530 303 533\nwait 2\nscreen");
+            string[] s = Game.Screens(output);
+
+            Assert.DoesNotContain("cell \"Paris\"", s[0]); // scrolled past the first rows
+            string tapped = s[0].Split('\n').Single(l => l.StartsWith("  cell ") && l.Contains(" at 88,") && CellTop(l) <= 530 && CellTop(l) + 97 > 530);
+            Assert.Contains("button " + tapped.Substring(7, tapped.IndexOf(" [") - 7) + " at 88,0", s[1]);
+            Game.NoError(output);
+        }
+
+        static int CellTop(string line) { return int.Parse(line.Split(" at 88,")[1].Split(' ')[0]); }
+
+        [Fact]
         public void WeatherOfARealPlaceInItsLocalTime()
         {
             // Honolulu (UTC-10) is far from the machine's zone; its days and clock are its own.

@@ -73,6 +73,19 @@ namespace Tests.Library
         }
 
         [Fact]
+        public void AnHourWithAnUnknownWeatherCodeGivesTheUnknownIcon()
+        {
+            var place = Lib.Place("Paris,France", "Paris", "France", 0);
+            string data = Lib.Data("wwo_premium.json").Replace("\"weatherCode\":\"1", "\"weatherCode\":\"9");
+            var bwd = JsonRW.parseString(Lib.Rw(Providers.tproviders.PROVIDER_WWO_PREMIUM, place, data, null, Lib.Utc(4, 0)));
+
+            var w = new Weather(Lib.Utc(4, 2), bwd);
+
+            Assert.Equal(WeatherInternalCodes.unknown, w.WeatherInternalCode);
+            Assert.Equal(WeatherIcons.unknown, w.weatherIcon);
+        }
+
+        [Fact]
         public void UnitStringsFollowTheUnitSettings()
         {
             var bwd = Premium();
