@@ -41,7 +41,7 @@ namespace TALROVEX
                             {
                                 long jProviderId = (long)jitem["provider_id"];
                                 // Unboxing a missing key throws; a JSON null temperature gives a
-                                // null long?, and the (int) cast below then throws.
+                                // null long?, kept as a null temperature.
                                 long? jTemperature = (long?)jitem["temperature"];
                                 long? jWeatherCode = (long?)jitem["weather_code"];
                                 var jLocationInfo = (string)jitem["location"];
@@ -71,7 +71,7 @@ namespace TALROVEX
 
                                 // Add throws on a duplicate location key. Providers other than WWO
                                 // fall back to the unknown icon.
-                                result.Add(jLocationInfo,new ShortWeatherData((int)jTemperature,wc != null ? wc.Value : WeatherIcons.unknown));
+                                result.Add(jLocationInfo,new ShortWeatherData((int?)jTemperature,wc != null ? wc.Value : WeatherIcons.unknown));
                             }
 
                         }

@@ -124,6 +124,9 @@ namespace TALROVEX {
                     msgid = null;
                 }
             }
+            // The last entry may end the file on its msgstr line, with no blank line after it.
+            if (msgid != null && msgstr != null)
+                textTable.Add(msgid, msgstr);
 
             fileReader.Close();
 

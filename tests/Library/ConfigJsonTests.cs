@@ -50,7 +50,8 @@ namespace Tests.Library
                 + "{\"provider_id\":2,\"temperature\":-4,\"weather_code\":338,\"location\":\"Oslo,Norway\"},"
                 + "{\"provider_id\":1,\"temperature\":20,\"weather_code\":113,\"location\":\"Rome,Italy\"},"
                 + "{\"provider_id\":3,\"temperature\":12,\"weather_code\":500,\"location\":\"Lyon,France\"},"
-                + "{\"provider_id\":2,\"temperature\":7,\"weather_code\":null,\"location\":\"Bonn,Germany\"}]}";
+                + "{\"provider_id\":2,\"temperature\":7,\"weather_code\":null,\"location\":\"Bonn,Germany\"},"
+                + "{\"provider_id\":2,\"temperature\":null,\"weather_code\":113,\"location\":\"Bern,Switzerland\"}]}";
 
             var swd = ShortWeatherData.parseJsonSWD(json);
 
@@ -59,6 +60,7 @@ namespace Tests.Library
             Assert.Equal(WeatherIcons.clear, swd["Rome,Italy"].WeatherIcon);
             Assert.Equal(WeatherIcons.unknown, swd["Lyon,France"].WeatherIcon);
             Assert.Equal(WeatherIcons.unknown, swd["Bonn,Germany"].WeatherIcon);
+            Assert.Null(swd["Bern,Switzerland"].Temperature);
             Assert.Empty(ShortWeatherData.parseJsonSWD(null));
             Assert.Empty(ShortWeatherData.parseJsonSWD("{\"version\":1,\"list\":[]}"));
         }

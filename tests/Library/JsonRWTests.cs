@@ -81,6 +81,7 @@ namespace Tests.Library
 
             var cc = bwd.CurrentConditions;
             Assert.Equal(12, cc.getInt(P.tint_param.temperature));
+            Assert.Equal(759, cc.getInt(P.tint_param.pressure)); // 1013 hPa in mmHg
             // Today's range takes in the first forecast readings.
             Assert.Equal(16, cc.getInt(P.tint_param.max_temperature));
             Assert.Equal(5, cc.getInt(P.tint_param.min_temperature));
@@ -95,6 +96,7 @@ namespace Tests.Library
             var evening = day0.getWeatherForHourIndex(0);
             Assert.Equal(11, evening.getInt(P.tint_param.temperature));
             Assert.Equal(4f, evening.getFloat(P.tfloat_param.wind));
+            Assert.Equal(760, evening.getInt(P.tint_param.pressure));
             Assert.Equal(WeatherInternalCodes.hi_rain, evening.getInternalWeatherCode());
             Assert.Equal((int)P.tprecipitation_level.super, day1.getWeatherForHourIndex(1).getInt(P.tint_param.fog));
         }

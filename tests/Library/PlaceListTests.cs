@@ -1,6 +1,7 @@
 // Place lists: the saved list (JsonLL) and the WWO place search results.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using TALROVEX;
 using TALROVEX.Data;
@@ -30,6 +31,7 @@ namespace Tests.Library
             Assert.Equal(new object[] { "Paris", "Ile-de-France", "France", "48.8566", "2.3522", "wwo" },
                 new object[] { p.AreaName, p.Region, p.Country, p.Latitude, p.Longitude, p.OriginProvider });
             Assert.Equal(5.5, p.UtcOffset);
+            Assert.Equal(Providers.tproviders.PROVIDER_WWO_PREMIUM, p.ProviderId);
             Assert.True(p.IsCurrent);
             Assert.Equal(6, p.Flags);
             Assert.Equal(LocationInfo.tspecial_locations.COMMON, p.SpecialLocation);
@@ -89,6 +91,12 @@ namespace Tests.Library
             Assert.Equal("USA", places[1].getCountryCode());
             // The grey second line of a search result.
             Assert.Equal("33°39'40\"N 95°33'22\"W", places[1].getCoordinatesAsString());
+
+            // A phone whose language writes decimals with a comma reads the same offset.
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try { Assert.Equal(1.0, WWOProviderUtils.parseJsonLocationsWWO(json)[0].UtcOffset); }
+            finally { CultureInfo.CurrentCulture = culture; }
 
             Assert.Throws<KeyNotFoundException>(() => WWOProviderUtils.parseJsonLocationsWWO(
                 "{\"search_api\":{\"result\":[{\"areaName\":[{\"value\":\"Nowhere\"}],\"longitude\":\"1\"}]}}"));

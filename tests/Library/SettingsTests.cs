@@ -1,6 +1,8 @@
 // Settings stored through the Java plug-in (the phone's configuration store), as AppSettings and
-// ApplicationSettings read and write them.
+// ApplicationSettings read and write them, and the texts of a language file.
 using System;
+using System.IO;
+using TALROVEX;
 using TALROVEX.Data;
 using TALROVEX.Facade;
 using Xunit;
@@ -68,6 +70,24 @@ namespace Tests.Library
             Assert.Null(ApplicationSettings.getLanguage());
             Phone.SetSetting(ConfigParams.GLOBAL_LANGUAGE, "ru");
             Assert.Equal("ru", ApplicationSettings.getLanguage());
+        }
+
+        [Fact]
+        public void ATranslationFileEndingOnItsLastTextKeepsThatText()
+        {
+            string file = Path.Combine(AppContext.BaseDirectory, "Resources", "Languages", "zz.po.txt");
+            File.WriteAllText(file, "msgid \"Wind\"\nmsgstr \"Vind\"\n\nmsgid \"Rain\"\nmsgstr \"Regn\"");
+            try
+            {
+                Assert.True(TextManager.LoadLanguage("zz"));
+                Assert.Equal("Vind", TextManager.GetText("Wind"));
+                Assert.Equal("Regn", TextManager.GetText("Rain"));
+            }
+            finally
+            {
+                File.Delete(file);
+                TextManager.LoadLanguage(null);
+            }
         }
     }
 }

@@ -69,6 +69,7 @@ namespace TALROVEX.Data
                                 // parsed again below with the current culture.
                                 string jtimezone = JsonUtils.to_string(jitem, JTAG_TIMEZONE);
                                 string jflags = JsonUtils.to_string(jitem, JTAG_FLAGS);
+                                string jprovider = JsonUtils.to_string(jitem, JTAG_PROVIDER_ID);
 
                                 LocationInfo li = new LocationInfo(
                                     JsonUtils.to_string(jitem, JTAG_LOCATION_ID),
@@ -79,7 +80,7 @@ namespace TALROVEX.Data
                                     JsonUtils.to_string(jitem, JTAG_LONGITUDE),
                                     jtimezone == null ? null : (double?)double.Parse(jtimezone),
                                     JsonUtils.to_boolean(jitem, JTAG_CURRENT, false),
-                                    global::TALROVEX.Providers.tproviders.DEFAULT,
+                                    jprovider == null ? global::TALROVEX.Providers.tproviders.DEFAULT : (global::TALROVEX.Providers.tproviders)int.Parse(jprovider),
                                     JsonUtils.to_string(jitem, JTAG_SPECIAL),
                                     JsonUtils.to_string(jitem, JTAG_ORIGIN),
                                     jflags == null ? default(long) : (long)long.Parse(jflags)

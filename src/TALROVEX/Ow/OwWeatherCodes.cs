@@ -265,7 +265,7 @@ namespace TALROVEX.Ow
         }
 
         /// <summary>
-        /// Only freezing rain counts as ice pellets.
+        /// Freezing rain and hail count as ice pellets.
         /// </summary>
         public static IWeatherForSingleDate.tprecipitation_level getIcePelletsLevel(ow_weather_codes[] weatherCodes)
         {
@@ -274,6 +274,7 @@ namespace TALROVEX.Ow
                 switch (code)
                 {
                     case ow_weather_codes.freezing_rain:
+                    case ow_weather_codes.hail:
                         return IWeatherForSingleDate.tprecipitation_level.yes;
                 }
             }

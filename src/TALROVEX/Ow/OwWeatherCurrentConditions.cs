@@ -89,10 +89,9 @@ namespace TALROVEX.Ow
                     return (int?)(_Data.Current.getDouble(5));
                 
                 case tint_param.pressure:
-                    // Divides by 133.3 to turn hPa-scaled pressure into millimetres of mercury,
-                    // e.g. 1013 gives 7; the value 1013 * 100 / 133.3 only holds if the field is
-                    // in pascals, so the result depends on the source unit.
-                    return (int?)(_Data.Current.getDouble(0)/133.3);
+                    // Turns hectopascals into pascals, then divides by 133.3 to get millimetres of
+                    // mercury, e.g. 1013 gives 759.
+                    return (int?)(_Data.Current.getDouble(0)*100/133.3);
                 case tint_param.cloudcover:
                     return (_Data.Current.getInt(1));
                 case tint_param.humidity:

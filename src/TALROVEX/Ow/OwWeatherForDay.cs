@@ -135,9 +135,9 @@ namespace TALROVEX.Ow
 					case tint_param.windDirection:
 						return ( int ) _Data.getDouble( _hourIndex, OwWeatherForDayParser.DBL_WindDirDegree );
 					case tint_param.pressure:
-						// Divides pascals-as-read by 133.3 to get mmHg; 101325 / 133.3 = 760.1,
-						// truncated to 760.
-						return ( int ) ( _Data.getDouble( _hourIndex, OwWeatherForDayParser.DBL_Pressure ) / 133.3 );
+						// Turns hectopascals into pascals and divides by 133.3 to get mmHg; 1013.25 hPa
+						// gives 760.1, truncated to 760.
+						return ( int ) ( _Data.getDouble( _hourIndex, OwWeatherForDayParser.DBL_Pressure ) * 100 / 133.3 );
 					case tint_param.cloudcover:
 						return _Data.getInt( _hourIndex, OwWeatherForDayParser.INT_Clouds );
 					case tint_param.humidity:

@@ -25,7 +25,7 @@ namespace TALROVEX.Utils
         public static byte[] GetFileBody(string FileName)
 		{
 			// FileMode.Open throws FileNotFoundException if the file does not exist.
-			using(FileStream fs = new FileStream(FileName, FileMode.Open))
+			using(FileStream fs = new FileStream(FileName, FileMode.Open, FileAccess.Read))
 			{
 				byte[] Result = new byte[fs.Length];
 				int BytesRead = fs.Read(Result, 0, (int)fs.Length);

@@ -96,9 +96,8 @@ namespace TALROVEX.WWO
 				// "current" counts as true for any nonzero integer; a non-integer value throws.
 				bool isCurrent = l.TryGetValue( "current", out q ) && ( Int32.Parse( q.ToString() ) != 0 );
 				object u;
-				// Locale-dependent Double.Parse: a timezone like "5.5" needs a culture using '.'
-				// as the decimal point.
-				double? utcOffset = l.TryGetValue( "timezone", out u ) ? ( Double.Parse( u.ToString() ) ) : ( double? ) null;
+				// A timezone like "5.5" is read with '.' as the decimal point, whatever the culture.
+				double? utcOffset = l.TryGetValue( "timezone", out u ) ? ( Convert.ToDouble( u, System.Globalization.CultureInfo.InvariantCulture ) ) : ( double? ) null;
 
 				// The first argument joins name and country with a comma, e.g. "Paris,France".
 				resultLocations.Add( new LocationInfo( name + "," + country,

@@ -462,13 +462,12 @@ namespace TALROVEX.WWO {
 			_Data = fd;
 
 			_DayId0 = dayId1-1;
+			if (_DayId0 >= _Data.DaysPremium.Length) throw new System.Exception("incorrect next day id");
 
 			// The day-level hourly fields come from the single hourly entry only when the day has
 			// exactly one. With several entries, those fields are null here and must be read per
 			// hour.
 			_Weather24 = fd.DaysPremium[_DayId0].HourIds.Length==1 ? new WeatherForHour( 0, fd.DaysPremium[_DayId0] ) : null;
-
-			if (_DayId0 >= _Data.DaysPremium.Length) throw new System.Exception("incorrect next day id");
 		}//WeatherForDayWWOPremium
 
 		public override int? getInt(tint_param paramId) {

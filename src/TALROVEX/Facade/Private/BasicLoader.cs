@@ -70,6 +70,7 @@ namespace TALROVEX.Facade.Private
                             }
                             finally
                             {
+                                if (_Loader is System.IDisposable) ((System.IDisposable)_Loader).Dispose();
                                 _Loader = null;
                             }
                             return _ResultStatus;
@@ -84,6 +85,7 @@ namespace TALROVEX.Facade.Private
                             _ResultErrorCode = (tlast_error_codes)_Loader.getErrorCode();
                             if(tlast_error_codes.INTERNAL_ERROR_CUSTOM_ERROR_MESSAGE == _ResultErrorCode)
                                 set_last_error(_Loader.getErrorMessage());
+                            if (_Loader is System.IDisposable) ((System.IDisposable)_Loader).Dispose();
                             _Loader = null;
                             return _ResultStatus;
                         default:
@@ -118,21 +120,25 @@ namespace TALROVEX.Facade.Private
                 // The code is resolved lazily. While still loading it asks the live loader but
                 // does not return NO_ERRORS early, and once the loader is gone without an error it
                 // reports NO_ERRORS.
-                if (_ResultErrorCode == null)
+                // Locked as Status is, so the loader cannot be dropped between the check and the call.
+                lock (this)
                 {
-                    if (_ResultErrorMessage != null)
+                    if (_ResultErrorCode == null)
                     {
-                        _ResultErrorCode = tlast_error_codes.ERROR_CUSTOM_STRING_MESSAGE;
-                    }
-                    else
-                    {
-                        if (_Loader == null)
-                            return tlast_error_codes.NO_ERRORS;
+                        if (_ResultErrorMessage != null)
+                        {
+                            _ResultErrorCode = tlast_error_codes.ERROR_CUSTOM_STRING_MESSAGE;
+                        }
+                        else
+                        {
+                            if (_Loader == null)
+                                return tlast_error_codes.NO_ERRORS;
 
-                        _ResultErrorCode = (tlast_error_codes)_Loader.getErrorCode();
+                            _ResultErrorCode = (tlast_error_codes)_Loader.getErrorCode();
+                        }
                     }
+                    return _ResultErrorCode ?? tlast_error_codes.NO_ERRORS;
                 }
-                return _ResultErrorCode ?? tlast_error_codes.NO_ERRORS;
             }
         }
 

@@ -23,7 +23,7 @@ namespace TALROVEX.Facade.Private
 		    // day, the location and data from later calls are ignored.
 		    if (_JsonRW == null || DateTime.Now.Date != _JsonRW.Value.Value.Date)
 		    {
-		        string[] from_to = new[]{"##TALROVEX_TIME_OBSERVATION##", DateTime.Now.ToString("HH:mm:ss tt", System.Globalization.CultureInfo.InvariantCulture), 
+		        string[] from_to = new[]{"##TALROVEX_TIME_OBSERVATION##", DateTime.Now.ToString("hh:mm tt", System.Globalization.CultureInfo.InvariantCulture), 
 		            "##TALROVEX_DATE0##", DateTime.Now.ToString("yyyy-MM-dd"),
 		            "##TALROVEX_DATE1##", DateTime.Now.AddDays(1).ToString("yyyy-MM-dd"),
 		            "##TALROVEX_DATE2##", DateTime.Now.AddDays(2).ToString("yyyy-MM-dd"),

@@ -10,8 +10,8 @@ namespace TALROVEX.Facade.Stubs {
 
         private List<LocationInfo> _List = new List<LocationInfo>();
         /// <summary>
-        /// Holds a position in _List, not an id. Removing an earlier entry shifts the rest, while
-        /// this number stays the same.
+        /// Holds a position in _List, not an id. Removing the entry at or before it moves it back
+        /// one, so it follows the entries that shift.
         /// </summary>
         private int _DefaultId = 0;
 
@@ -47,6 +47,7 @@ namespace TALROVEX.Facade.Stubs {
         public bool removeLocation(string locationUid) {
             foreach (LocationInfo loc in _List) {
                 if (loc.LocationId == locationUid) {
+                    if (_List.IndexOf(loc) <= _DefaultId && _DefaultId > 0) _DefaultId--;
                     _List.Remove(loc);
                     return true;
                 }
