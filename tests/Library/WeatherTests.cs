@@ -19,10 +19,10 @@ namespace Tests.Library
         }
 
         // Requested at 2024-03-04 00:00 UTC; day 0 has hours 0, 6, 12, 18, day 1 only 12.
-        private static BasicWeatherData Premium()
+        private static BasicWeatherData Premium(string data = null)
         {
             var place = Lib.Place("Paris,France", "Paris", "France", 0);
-            return JsonRW.parseString(Lib.Rw(Providers.tproviders.PROVIDER_WWO_PREMIUM, place, Lib.Data("wwo_premium.json"), null, Lib.Utc(4, 0)));
+            return JsonRW.parseString(Lib.Rw(Providers.tproviders.PROVIDER_WWO_PREMIUM, place, data ?? Lib.Data("wwo_premium.json"), null, Lib.Utc(4, 0)));
         }
 
         [Fact]
@@ -75,9 +75,7 @@ namespace Tests.Library
         [Fact]
         public void AnHourWithAnUnknownWeatherCodeGivesTheUnknownIcon()
         {
-            var place = Lib.Place("Paris,France", "Paris", "France", 0);
-            string data = Lib.Data("wwo_premium.json").Replace("\"weatherCode\":\"1", "\"weatherCode\":\"9");
-            var bwd = JsonRW.parseString(Lib.Rw(Providers.tproviders.PROVIDER_WWO_PREMIUM, place, data, null, Lib.Utc(4, 0)));
+            var bwd = Premium(Lib.Data("wwo_premium.json").Replace("\"weatherCode\":\"1", "\"weatherCode\":\"9"));
 
             var w = new Weather(Lib.Utc(4, 2), bwd);
 
