@@ -40,7 +40,7 @@ namespace TALROVEX.Facade
 
         public static NotificationConfiguration getNotificationConfiguration()
         {
-            string json = UnitySingletons.PluginFacade.getConfigurationParamValue(8);
+            string json = UnitySingletons.PluginFacade.getConfigurationParamValue(ConfigParams.NOTIFICATION_JSON);
             return NotificationConfiguration.parseJson(json);
         }
 
@@ -49,11 +49,11 @@ namespace TALROVEX.Facade
             // A null configuration is written as a null string, which clears the stored value
             // instead of saving serialized JSON.
             string json = data == null ? null : NotificationConfiguration.toJson(data);
-            UnitySingletons.PluginFacade.setConfigurationParamValue(8, json);
+            UnitySingletons.PluginFacade.setConfigurationParamValue(ConfigParams.NOTIFICATION_JSON, json);
         }
         public static string getLanguage()
         {
-            string value = UnitySingletons.PluginFacade.getConfigurationParamValue(19);
+            string value = UnitySingletons.PluginFacade.getConfigurationParamValue(ConfigParams.GLOBAL_LANGUAGE);
             // The stored marker "default" maps to null, so callers see "no explicit language" the
             // same way as an unset value.
             return (value != null && value.Equals("default")) ? null : value;

@@ -24,14 +24,14 @@ namespace TALROVEX.Ow
         {
             _Data = fd;
             _UtcOffset = utcOffset;
-            // String field 4 of the current conditions holds the semicolon-separated condition
-            // codes.
-            _WeatherCodes = OwWeatherCodes.parseCodes(_Data.Current.getString(4));
+            // The weather codes field of the current conditions holds the semicolon-separated
+            // condition codes.
+            _WeatherCodes = OwWeatherCodes.parseCodes(_Data.Current.getString(OwCurrentConditionsParser.STR_WeatherCodes));
 
             // Starts from the current minimum and maximum so the forecast readings can only widen
             // the range.
-            double tmax =  _Data.Current.getDouble(3);
-            double tmin =  _Data.Current.getDouble(2);
+            double tmax =  _Data.Current.getDouble(OwCurrentConditionsParser.DBL_TempMax);
+            double tmin =  _Data.Current.getDouble(OwCurrentConditionsParser.DBL_TempMin);
 
             int startCounter = 0;
             if (_Data.getCountDays() > 0)
@@ -40,8 +40,8 @@ namespace TALROVEX.Ow
                 {
                     for (int j = 0; j < _Data.Days[i].HourIds.Length; j++)
                     {
-                        double tmp_max = _Data.Days[i].getDouble(j, 3);
-                        double tmp_min = _Data.Days[i].getDouble(j, 2);
+                        double tmp_max = _Data.Days[i].getDouble(j, OwWeatherForDayParser.DBL_TempMax);
+                        double tmp_min = _Data.Days[i].getDouble(j, OwWeatherForDayParser.DBL_TempMin);
 
                         if (tmp_max > tmax) tmax = tmp_max;
                         if (tmp_min < tmin) tmin = tmp_min;
@@ -79,23 +79,23 @@ namespace TALROVEX.Ow
             switch (paramId)
             {
                 case tint_param.temperature:
-                    return (int?)(_Data.Current.getDouble(1));
+                    return (int?)(_Data.Current.getDouble(OwCurrentConditionsParser.DBL_TempC));
 
                 case tint_param.max_temperature:
                     return _MaxTemp;
                 case tint_param.min_temperature:
                     return _MinTemp;
                 case tint_param.windDirection:
-                    return (int?)(_Data.Current.getDouble(5));
+                    return (int?)(_Data.Current.getDouble(OwCurrentConditionsParser.DBL_WindDirDegree));
                 
                 case tint_param.pressure:
                     // Turns hectopascals into pascals, then divides by 133.3 to get millimetres of
                     // mercury, e.g. 1013 gives 759.
-                    return (int?)(_Data.Current.getDouble(0)*100/133.3);
+                    return (int?)(_Data.Current.getDouble(OwCurrentConditionsParser.DBL_Pressure)*100/133.3);
                 case tint_param.cloudcover:
-                    return (_Data.Current.getInt(1));
+                    return (_Data.Current.getInt(OwCurrentConditionsParser.INT_Clouds));
                 case tint_param.humidity:
-                    return (_Data.Current.getInt(0));
+                    return (_Data.Current.getInt(OwCurrentConditionsParser.INT_Humidity));
 
                 case tint_param.thunder:
                    return (int?)OwWeatherCodes.getThunderLevel(_WeatherCodes);
@@ -105,9 +105,9 @@ namespace TALROVEX.Ow
                     // Snow and rain report the numeric amounts from the response truncated to
                     // integers, unlike the other precipitation kinds, which report levels derived
                     // from codes.
-                    return (int?)(_Data.Current.getDouble(7));
+                    return (int?)(_Data.Current.getDouble(OwCurrentConditionsParser.DBL_Snow));
                 case tint_param.rain:
-                    return (int?)(_Data.Current.getDouble(6));
+                    return (int?)(_Data.Current.getDouble(OwCurrentConditionsParser.DBL_Rain));
                 case tint_param.sleet:
                     return (int?)OwWeatherCodes.getSleetLevel(_WeatherCodes);
                 case tint_param.ice_pellets:
@@ -125,15 +125,15 @@ namespace TALROVEX.Ow
             switch (paramId)
             {
                 case tstr_param.description:
-                    return _Data.Current.getString(1);
+                    return _Data.Current.getString(OwCurrentConditionsParser.STR_WeatherDesc);
                 case tstr_param.observation_time:
-                    return _Data.Current.getString(0);
+                    return _Data.Current.getString(OwCurrentConditionsParser.STR_ObservationTime);
                 case tstr_param.time_sunrise:
-                    return _Data.Current.getString(2);
+                    return _Data.Current.getString(OwCurrentConditionsParser.STR_SunRize);
                 case tstr_param.time_sunset:
-                    return _Data.Current.getString(3);
+                    return _Data.Current.getString(OwCurrentConditionsParser.STR_SunSet);
                 case tstr_param.open_weather_weather_codes:
-                    return _Data.Current.getString(4);
+                    return _Data.Current.getString(OwCurrentConditionsParser.STR_WeatherCodes);
             }
             return null;
         }
@@ -143,7 +143,7 @@ namespace TALROVEX.Ow
             switch (paramId)
             {
                 case tfloat_param.wind:
-                    return (float)(_Data.Current.getDouble(4));
+                    return (float)(_Data.Current.getDouble(OwCurrentConditionsParser.DBL_WindSpeedMPS));
             }
             return null;
         }

@@ -261,7 +261,7 @@ namespace TALROVEX.Ow
 								 };
 
 		/// <summary>
-		/// STR_DateTime must stay at index 0: the constructor reads getString(0) as the timestamp.
+		/// STR_DateTime is the timestamp that the constructor reads.
 		/// </summary>
 		private static readonly string[] StrNames = new[]
 								 {
@@ -288,7 +288,7 @@ namespace TALROVEX.Ow
 			{
 				// The "dt" string is treated as Unix milliseconds and must parse as a long, or the
 				// constructor throws.
-				DateTime dt = DateTimeUtils.getDateTimeFromUnixTimestampMillis( long.Parse( forecast[i].getString( 0 ) ) );
+				DateTime dt = DateTimeUtils.getDateTimeFromUnixTimestampMillis( long.Parse( forecast[i].getString( STR_DateTime ) ) );
 				data.Add( forecast[i] );
 				listHourIds.Add( dt.Hour * 100 );
 			}

@@ -20,8 +20,8 @@ namespace TALROVEX.WWO {
 			// Takes the date from the first day of whichever forecast list is in use, premium or
 			// free. That day must exist and its date must be exactly yyyy-MM-dd, or ParseExact
 			// throws.
-			DateTime t = fd.isPremium() ? DateTime.ParseExact( fd.DaysPremium[0].getString(0), "yyyy-MM-dd", CultureInfo.InvariantCulture ) 
-							: DateTime.ParseExact( fd.DaysFree[0].getString(0), "yyyy-MM-dd", CultureInfo.InvariantCulture );
+			DateTime t = fd.isPremium() ? DateTime.ParseExact( fd.DaysPremium[0].getString(WeatherForDayPremium.STR_Date), "yyyy-MM-dd", CultureInfo.InvariantCulture ) 
+							: DateTime.ParseExact( fd.DaysFree[0].getString(WeatherForDayFree.STR_Date), "yyyy-MM-dd", CultureInfo.InvariantCulture );
 
 			// The time is added only when it parses. Otherwise the observation time stays at
 			// midnight of that date.
@@ -54,45 +54,45 @@ namespace TALROVEX.WWO {
 			case tint_param.temperature: 
 			case tint_param.min_temperature:
 			case tint_param.max_temperature:
-				return _Data.Current.getInt(3);
+				return _Data.Current.getInt(CurrentConditions.INT_TempC);
 
 			case tint_param.windDirection:
-				return _Data.Current.getInt(7);
+				return _Data.Current.getInt(CurrentConditions.INT_WindDirDegree);
 
 			case tint_param.wwo_weather_code:
-				return _Data.Current.getInt(6);
+				return _Data.Current.getInt(CurrentConditions.INT_WeatherCode);
 
 			case tint_param.pressure:
-				return _Data.Current.getInt(2);
+				return _Data.Current.getInt(CurrentConditions.INT_Pressure);
 
 			case tint_param.cloudcover:
-				return _Data.Current.getInt(0);
+				return _Data.Current.getInt(CurrentConditions.INT_CloudCover);
 
 			case tint_param.humidity:
-				return _Data.Current.getInt(1);
+				return _Data.Current.getInt(CurrentConditions.INT_Humidity);
 
 			case tint_param.visibility:
-				return _Data.Current.getInt(5);
+				return _Data.Current.getInt(CurrentConditions.INT_Visibility);
 
 
-			// Each weather level is derived from the service's weather code at index 6, cast to
+			// Each weather level is derived from the service's weather code, cast to
 			// tweather_codes.
 			case tint_param.thunder:
-				return (int)WeatherCodes.getThunderLevel ((WeatherCodes.tweather_codes)_Data.Current.getInt(6));
+				return (int)WeatherCodes.getThunderLevel ((WeatherCodes.tweather_codes)_Data.Current.getInt(CurrentConditions.INT_WeatherCode));
 			case tint_param.fog:
-				return (int)WeatherCodes.getFogLevel ((WeatherCodes.tweather_codes)_Data.Current.getInt(6));
+				return (int)WeatherCodes.getFogLevel ((WeatherCodes.tweather_codes)_Data.Current.getInt(CurrentConditions.INT_WeatherCode));
 			case tint_param.snow:
-				return (int)WeatherCodes.getSnowLevel ((WeatherCodes.tweather_codes)_Data.Current.getInt(6));
+				return (int)WeatherCodes.getSnowLevel ((WeatherCodes.tweather_codes)_Data.Current.getInt(CurrentConditions.INT_WeatherCode));
 			case tint_param.rain:
-				return (int)WeatherCodes.getRainLevel ((WeatherCodes.tweather_codes)_Data.Current.getInt(6));
+				return (int)WeatherCodes.getRainLevel ((WeatherCodes.tweather_codes)_Data.Current.getInt(CurrentConditions.INT_WeatherCode));
 			case tint_param.sleet:
-				return (int)WeatherCodes.getSleetLevel ((WeatherCodes.tweather_codes)_Data.Current.getInt(6));
+				return (int)WeatherCodes.getSleetLevel ((WeatherCodes.tweather_codes)_Data.Current.getInt(CurrentConditions.INT_WeatherCode));
 			case tint_param.ice_pellets:
-				return (int)WeatherCodes.getIcePelletsLevel ((WeatherCodes.tweather_codes)_Data.Current.getInt(6));
+				return (int)WeatherCodes.getIcePelletsLevel ((WeatherCodes.tweather_codes)_Data.Current.getInt(CurrentConditions.INT_WeatherCode));
 			case tint_param.drizzle:
-				return (int)WeatherCodes.getDrizzleLevel ((WeatherCodes.tweather_codes)_Data.Current.getInt(6));
+				return (int)WeatherCodes.getDrizzleLevel ((WeatherCodes.tweather_codes)_Data.Current.getInt(CurrentConditions.INT_WeatherCode));
 			case tint_param.blizzard:
-				return (int)WeatherCodes.getBlizzardLevel ((WeatherCodes.tweather_codes)_Data.Current.getInt(6));
+				return (int)WeatherCodes.getBlizzardLevel ((WeatherCodes.tweather_codes)_Data.Current.getInt(CurrentConditions.INT_WeatherCode));
 			}//switch
 			// Parameters not listed above have no current-conditions value and return null.
 			return null;
@@ -101,13 +101,13 @@ namespace TALROVEX.WWO {
 		public override string getStr(tstr_param paramId){
 			switch (paramId) {
 			case tstr_param.description:
-				return _Data.Current.getString(1);
+				return _Data.Current.getString(CurrentConditions.STR_WeatherDesc);
 			
 			case tstr_param.observation_time:
-				return _Data.Current.getString(0);
+				return _Data.Current.getString(CurrentConditions.STR_ObservationTime);
 
 			case tstr_param.winddir_16_Point:
-				return _Data.Current.getString(3);
+				return _Data.Current.getString(CurrentConditions.STR_WindDir16Point);
 			}//switch
 			return null;
 		}
@@ -116,11 +116,11 @@ namespace TALROVEX.WWO {
 			switch (paramId) {
 			case tfloat_param.float_precipMM:
 				// Precipitation is stored as a string and converted to a number here.
-				return Common.String2Double (_Data.Current.getString (4));
+				return Common.String2Double (_Data.Current.getString (CurrentConditions.STR_PrecipMM));
 			
 			case tfloat_param.wind:
 				// Wind speed is read as an int and converted to metres per second.
-				return Common.getWindSpeedMeterPerSec (_Data.Current.getInt(8));
+				return Common.getWindSpeedMeterPerSec (_Data.Current.getInt(CurrentConditions.INT_WindSpeedKmph));
 			}//switch
 			return null;
 		}
