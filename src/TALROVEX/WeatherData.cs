@@ -44,7 +44,6 @@ namespace TALROVEX
 	public enum WeatherInternalCodes{
 		unknown,
 		clear,
-		Sunshine = clear,
 		fog,
 		low,
 		low_rain,

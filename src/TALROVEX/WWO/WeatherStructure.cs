@@ -143,8 +143,8 @@ namespace TALROVEX.WWO {
 
         public override WeatherInternalCodes getInternalWeatherCode() {
 			int? wwoWeatherCode = getInt(tint_param.wwo_weather_code);
-			// A missing weather code falls back to Sunshine.
-			return wwoWeatherCode==null ? WeatherInternalCodes.Sunshine : WeatherCodeIcon.getInterlalCode( wwoWeatherCode.Value );
+			// A missing weather code falls back to clear.
+			return wwoWeatherCode==null ? WeatherInternalCodes.clear : WeatherCodeIcon.getInterlalCode( wwoWeatherCode.Value );
 		}
 
 	}//class
@@ -394,8 +394,8 @@ namespace TALROVEX.WWO {
 
 		public override WeatherInternalCodes getInternalWeatherCode() {
 			int? wwoWeatherCode = getInt(tint_param.wwo_weather_code);
-			// A missing weather code falls back to Sunshine.
-			return wwoWeatherCode==null ? WeatherInternalCodes.Sunshine : WeatherCodeIcon.getInterlalCode( wwoWeatherCode.Value );
+			// A missing weather code falls back to clear.
+			return wwoWeatherCode==null ? WeatherInternalCodes.clear : WeatherCodeIcon.getInterlalCode( wwoWeatherCode.Value );
 		}
 
 
@@ -437,7 +437,7 @@ namespace TALROVEX.WWO {
 			
 			public override WeatherInternalCodes getInternalWeatherCode() {
 				int? wwoWeatherCode = getInt(tint_param.wwo_weather_code);
-				return wwoWeatherCode==null ? WeatherInternalCodes.Sunshine : WeatherCodeIcon.getInterlalCode( wwoWeatherCode.Value );
+				return wwoWeatherCode==null ? WeatherInternalCodes.clear : WeatherCodeIcon.getInterlalCode( wwoWeatherCode.Value );
 			}
 		}//WeatherForHour2P
 	}//class
@@ -529,7 +529,7 @@ namespace TALROVEX.WWO {
 
 		public override WeatherInternalCodes getInternalWeatherCode() {
 			int? wwoWeatherCode = getInt(tint_param.wwo_weather_code);
-			return wwoWeatherCode==null ? WeatherInternalCodes.Sunshine : WeatherCodeIcon.getInterlalCode( wwoWeatherCode.Value );
+			return wwoWeatherCode==null ? WeatherInternalCodes.clear : WeatherCodeIcon.getInterlalCode( wwoWeatherCode.Value );
 		}
 
 
@@ -615,8 +615,8 @@ namespace TALROVEX.WWO {
 
 			public override WeatherInternalCodes getInternalWeatherCode() {
 				int? wwoWeatherCode = getInt(tint_param.wwo_weather_code);
-				// A missing weather code falls back to Sunshine.
-				return wwoWeatherCode==null ? WeatherInternalCodes.Sunshine : WeatherCodeIcon.getInterlalCode( wwoWeatherCode.Value );
+				// A missing weather code falls back to clear.
+				return wwoWeatherCode==null ? WeatherInternalCodes.clear : WeatherCodeIcon.getInterlalCode( wwoWeatherCode.Value );
 			}
 
 		}//WeatherForHour
