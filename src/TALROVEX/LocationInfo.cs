@@ -192,7 +192,7 @@ namespace TALROVEX
                 return null;
             }
 
-            this._countryCode = (this.SpecialLocation == tspecial_locations.DEMO ? "DEMO" : global::TALROVEX.Utils.CountyCodesIso3166_1.findCodeByCountryName(this.Country));
+            this._countryCode = (this.SpecialLocation == tspecial_locations.DEMO ? "DEMO" : global::TALROVEX.Utils.CountryCodesIso3166_1.findCodeByCountryName(this.Country));
             return _countryCode;
         }
 

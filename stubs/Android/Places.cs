@@ -52,7 +52,7 @@ namespace Servers
 
     public static class Places
     {
-        /// <summary>Name, region (null where the geocoder gives none), country (as CountyCodesIso3166_1 knows them, but Kosovo, which has no ISO 3166-1 code), latitude, longitude, standard UTC offset in hours.</summary>
+        /// <summary>Name, region (null where the geocoder gives none), country (as CountryCodesIso3166_1 knows them, but Kosovo, which has no ISO 3166-1 code), latitude, longitude, standard UTC offset in hours.</summary>
         public static readonly Place[] All = new Place[]
         {
             new Place("Moscow", "Moscow", "Russia", 55.7558, 37.6173, 3),

@@ -21,7 +21,7 @@ namespace Tests.Library
         [InlineData(null, null)]
         public void CountryToIso3(string country, string expected)
         {
-            Assert.Equal(expected, CountyCodesIso3166_1.findCodeByCountryName(country));
+            Assert.Equal(expected, CountryCodesIso3166_1.findCodeByCountryName(country));
         }
 
         [Fact]

@@ -126,8 +126,8 @@ namespace Tests.Library
 
             string owError = "{\"cod\":\"404\",\"message\":\"city not found\"}";
             Assert.Null(JsonRW.parseString(Lib.Rw(Providers.tproviders.PROVIDER_OPENWEATHER, place, Lib.Data("ow_current.json"), owError, Lib.Utc(4, 0))));
-            Assert.Equal("city not found", OwProviderUtils.tryToExtractErrorFromWeatherWWO(Lib.Data("ow_current.json"), owError));
-            Assert.Equal("401", OwProviderUtils.tryToExtractErrorFromWeatherWWO("{\"cod\":401}", null));
+            Assert.Equal("city not found", OwProviderUtils.tryToExtractErrorFromWeatherOpenWeather(Lib.Data("ow_current.json"), owError));
+            Assert.Equal("401", OwProviderUtils.tryToExtractErrorFromWeatherOpenWeather("{\"cod\":401}", null));
         }
 
         [Theory]

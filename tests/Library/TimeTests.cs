@@ -37,8 +37,8 @@ namespace Tests.Library
             Assert.Equal(utc, local.ToUniversalTime());
             Assert.Equal(1709571600000, DateTimeUtils.getJavaMillisecondsFromDate(local));
             Assert.Equal(1709571600000, DateTimeUtils.getJavaMillisecondsFromDate(utc.AddTicks(9999)));
-            // OpenWeather's "dt" is in seconds, whatever the method's name says.
-            Assert.Equal(utc, DateTimeUtils.getDateTimeFromUnixTimestampMillis(1709571600));
+            // OpenWeather's "dt" is in seconds.
+            Assert.Equal(utc, DateTimeUtils.getDateTimeFromUnixTimestamp(1709571600));
         }
 
         [Theory]

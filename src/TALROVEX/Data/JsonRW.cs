@@ -60,7 +60,7 @@ namespace TALROVEX.Data
                                         // generateJSON_RW never writes, so it is null unless added
                                         // elsewhere.
                                         var jdata1 = to_string(jitem, "data1");
-                                        var jErrCheckResult = OwProviderUtils.tryToExtractErrorFromWeatherWWO(jdata,jdata1);
+                                        var jErrCheckResult = OwProviderUtils.tryToExtractErrorFromWeatherOpenWeather(jdata,jdata1);
                                         if (jErrCheckResult != null)
                                         {
                                             return null;

@@ -38,19 +38,19 @@ namespace TALROVEX.Ow
             if (hours.Count > 0)
             {
                 int i = 0;
-                // The STR_DateTime column of each reading holds a Unix timestamp in milliseconds as text; a
+                // The STR_DateTime column of each reading holds a Unix timestamp in seconds as text; a
                 // non-numeric value makes long.Parse throw.
-                DateTime tcurrent = DateTimeUtils.getDateTimeFromUnixTimestampMillis(long.Parse(hours[0].getString(OwWeatherForDayParser.STR_DateTime)));
+                DateTime tcurrent = DateTimeUtils.getDateTimeFromUnixTimestamp(long.Parse(hours[0].getString(OwWeatherForDayParser.STR_DateTime)));
                 while (i < hours.Count)
                 {
                     // Scans forward from i until the date changes, so [i, j) is a run of readings
                     // sharing one calendar date, e.g. readings at 21:00 and 00:00 split into two
                     // days.
                     int j = i + 1;
-                    DateTime dti = DateTimeUtils.getDateTimeFromUnixTimestampMillis(long.Parse(hours[i].getString(OwWeatherForDayParser.STR_DateTime)));
+                    DateTime dti = DateTimeUtils.getDateTimeFromUnixTimestamp(long.Parse(hours[i].getString(OwWeatherForDayParser.STR_DateTime)));
                     for (; j < hours.Count; j++)
                     {
-                        var dtj = DateTimeUtils.getDateTimeFromUnixTimestampMillis(long.Parse(hours[j].getString(OwWeatherForDayParser.STR_DateTime)));
+                        var dtj = DateTimeUtils.getDateTimeFromUnixTimestamp(long.Parse(hours[j].getString(OwWeatherForDayParser.STR_DateTime)));
                         if (dti.Date != dtj.Date)
                         {
                             break;

@@ -11,7 +11,7 @@ namespace TALROVEX.Ow
         /// Returns the first error found, checking the current-conditions response before the
         /// forecast response; null means neither carried a non-200 "cod".
         /// </summary>
-        public static string tryToExtractErrorFromWeatherWWO(string jsonCC, string jsonForecast)
+        public static string tryToExtractErrorFromWeatherOpenWeather(string jsonCC, string jsonForecast)
         {
             var rawDataCC_FC = new string[2] { jsonCC, jsonForecast };
             for (int i = 0; i < rawDataCC_FC.Length; i++)

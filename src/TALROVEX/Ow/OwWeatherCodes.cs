@@ -332,7 +332,7 @@ namespace TALROVEX.Ow
                         case precipitation_type.no:
                             // Clear sky with no precipitation is refined into fog when an
                             // obscuring code is present.
-                            return get_clear_of_fog(codes);
+                            return get_clear_or_fog(codes);
                         case precipitation_type.storm:
                         case precipitation_type.rain:
                         // Below medium cloud, storm and hail have no own variant and fall back to
@@ -399,7 +399,7 @@ namespace TALROVEX.Ow
             return WeatherInternalCodes.unknown;
         }
 
-        private static WeatherInternalCodes get_clear_of_fog(ow_weather_codes[] codes)
+        private static WeatherInternalCodes get_clear_or_fog(ow_weather_codes[] codes)
         {
             foreach (var code in codes)
             {

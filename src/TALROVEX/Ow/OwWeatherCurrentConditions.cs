@@ -67,7 +67,7 @@ namespace TALROVEX.Ow
                 var obtime = getStr(tstr_param.observation_time);
                 if (obtime != null)
                 {
-                    var dt = DateTimeUtils.getDateTimeFromUnixTimestampMillis(Int64.Parse(obtime));
+                    var dt = DateTimeUtils.getDateTimeFromUnixTimestamp(Int64.Parse(obtime));
                     return DateTimeUtils.addUtcOffset(_UtcOffset,dt);
                 }
                 return null;
@@ -168,7 +168,7 @@ namespace TALROVEX.Ow
             {
                 // Only the time of day is kept, so the offset can move it past midnight without
                 // changing any date.
-                var dtm = DateTimeUtils.getDateTimeFromUnixTimestampMillis(Int64.Parse(stime)).TimeOfDay;
+                var dtm = DateTimeUtils.getDateTimeFromUnixTimestamp(Int64.Parse(stime)).TimeOfDay;
                 return DateTimeUtils.addUtcOffset(_UtcOffset, dtm);
             }
             return null;

@@ -86,13 +86,13 @@ namespace TALROVEX.Ow
 		}
 
 		/// <summary>
-		/// The string must hold Unix milliseconds; a non-numeric value makes long.Parse throw,
+		/// The string must hold Unix seconds; a non-numeric value makes long.Parse throw,
 		/// while null gives null.
 		/// </summary>
 		public override TimeSpan? getStrAsTime( tstr_param paramId )
 		{
 			String value = getStr( paramId );
-			return value == null ? (TimeSpan?) null : DateTimeUtils.getDateTimeFromUnixTimestampMillis( long.Parse( value ) ).TimeOfDay;
+			return value == null ? (TimeSpan?) null : DateTimeUtils.getDateTimeFromUnixTimestamp( long.Parse( value ) ).TimeOfDay;
 		}
 
 		public override WeatherInternalCodes getInternalWeatherCode()
@@ -201,7 +201,7 @@ namespace TALROVEX.Ow
 			public override TimeSpan? getStrAsTime( tstr_param paramId )
 			{
 				String value = getStr( paramId );
-				return value == null ? ( TimeSpan? ) null : DateTimeUtils.getDateTimeFromUnixTimestampMillis( long.Parse( value ) ).TimeOfDay;
+				return value == null ? ( TimeSpan? ) null : DateTimeUtils.getDateTimeFromUnixTimestamp( long.Parse( value ) ).TimeOfDay;
 			}
 
 			public override WeatherInternalCodes getInternalWeatherCode()
@@ -286,9 +286,9 @@ namespace TALROVEX.Ow
 			var data = new List<JsonDate>();
 			for( int i = indexFrom; i < indexTo; i++ )
 			{
-				// The "dt" string is treated as Unix milliseconds and must parse as a long, or the
+				// The "dt" string is treated as Unix seconds and must parse as a long, or the
 				// constructor throws.
-				DateTime dt = DateTimeUtils.getDateTimeFromUnixTimestampMillis( long.Parse( forecast[i].getString( STR_DateTime ) ) );
+				DateTime dt = DateTimeUtils.getDateTimeFromUnixTimestamp( long.Parse( forecast[i].getString( STR_DateTime ) ) );
 				data.Add( forecast[i] );
 				listHourIds.Add( dt.Hour * 100 );
 			}

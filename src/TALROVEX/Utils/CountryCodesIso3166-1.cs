@@ -10,7 +10,7 @@ namespace TALROVEX.Utils {
     /// Maps English country names or two-letter codes to upper-case three-letter ISO 3166-1 codes,
     /// using sorted string tables and binary search.
     /// </summary>
-    public static class CountyCodesIso3166_1 {
+    public static class CountryCodesIso3166_1 {
     #region Variables
 
     /// <summary>
@@ -29,7 +29,7 @@ namespace TALROVEX.Utils {
 
     #region Initialization
 
-    static CountyCodesIso3166_1()
+    static CountryCodesIso3166_1()
     {
         // Several names point to one code, e.g. "russia" and "russian federation" both give RUS. A
         // name that appears twice with different codes, like "congo", resolves to whichever entry

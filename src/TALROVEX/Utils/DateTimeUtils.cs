@@ -43,9 +43,9 @@ public static class DateTimeUtils
         return dt.ToLocalTime();
     }
 
-    public static DateTime getDateTimeFromUnixTimestampMillis(long millis)
+    public static DateTime getDateTimeFromUnixTimestamp(long seconds)
     {
-        return _Epoch.AddMilliseconds(millis * 1000);
+        return _Epoch.AddMilliseconds(seconds * 1000);
     }
 
     /// <summary>

@@ -132,10 +132,10 @@ namespace TALROVEX.Facade.Private
                 // stays referenced, but _bDisposed still blocks a second pass.
                 if (!_bDisposed)
                 {
-                    IDisposable Jo = _LoaderObject as IDisposable;
-                    if (Jo != null)
+                    IDisposable disposable = _LoaderObject as IDisposable;
+                    if (disposable != null)
                     {
-                        Jo.Dispose();
+                        disposable.Dispose();
                         _LoaderObject = null;
                     }
                 }
