@@ -130,9 +130,9 @@ public class ActionBar : MonoBehaviour
     private void RemoveLastMenuItem()
     {
         int newLenght = buttons.Length - 1;
-        GUIContent[] newLocations = new GUIContent[newLenght];
-        System.Array.Copy(buttons, newLocations, newLenght);
-        buttons = newLocations;
+        GUIContent[] newButtons = new GUIContent[newLenght];
+        System.Array.Copy(buttons, newButtons, newLenght);
+        buttons = newButtons;
     }
 
     private void OnApplicationPause(bool pause)

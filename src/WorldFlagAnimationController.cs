@@ -40,13 +40,13 @@ public class WorldFlagAnimationController : MonoBehaviour
             worldFlagMain = GameObject.Find("WorldFlags").GetComponent<WorldFlagMain>();
         }
         
-        MeshFilter component = gameObject.GetComponent<MeshFilter>();
+        MeshFilter meshFilter = gameObject.GetComponent<MeshFilter>();
 
-        if (component == null)
+        if (meshFilter == null)
         {
-            component = gameObject.GetComponentInChildren<MeshFilter>();
+            meshFilter = gameObject.GetComponentInChildren<MeshFilter>();
         }
-        mesh = component.mesh;
+        mesh = meshFilter.mesh;
 
         if (doubleSided)
         {
@@ -143,34 +143,34 @@ public class WorldFlagAnimationController : MonoBehaviour
     /// </summary>
     private void SetDouble()
     {
-        GameObject gameObject = (GameObject)Instantiate(base.gameObject, base.transform.position, base.transform.rotation);
+        GameObject clone = (GameObject)Instantiate(gameObject, transform.position, transform.rotation);
         
-        this.SecondSideObject = gameObject;
+        this.SecondSideObject = clone;
         
         // The clone must not carry its own controller, or it would clone itself again and animate
         // separately.
-        Destroy(((GameObject)gameObject).GetComponent<WorldFlagAnimationController>());
+        Destroy(clone.GetComponent<WorldFlagAnimationController>());
         
-        gameObject.transform.parent = base.transform;
-        gameObject.name = "double";
+        clone.transform.parent = transform;
+        clone.name = "double";
         
-        MeshFilter component = gameObject.GetComponent<MeshFilter>();
+        MeshFilter meshFilter = clone.GetComponent<MeshFilter>();
 
-        if (component == null)
+        if (meshFilter == null)
         {
-            component = gameObject.GetComponentInChildren<MeshFilter>();
+            meshFilter = clone.GetComponentInChildren<MeshFilter>();
         }
         
-        meshDouble = component.mesh;
+        meshDouble = meshFilter.mesh;
         
         int[] triangles = meshDouble.triangles;
 
         for (int i = 0; i < triangles.Length; i += 3)
         {
             // Swapping the first and third index of each triangle reverses its winding.
-            int num = triangles[i];
+            int first = triangles[i];
             triangles[i] = triangles[i + 2];
-            triangles[i + 2] = num;
+            triangles[i + 2] = first;
         }
         meshDouble.triangles = triangles;
         meshDouble.RecalculateNormals();
@@ -191,26 +191,26 @@ public class WorldFlagAnimationController : MonoBehaviour
             return false;
         }
 
-        int num = this.wfa.vertices[from].Length;
+        int vertexCount = this.wfa.vertices[from].Length;
         
         // Exact 0 and 1 weights take single-animation paths that skip the outer blend.
         if (tt == 1f)
         {
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < vertexCount; i++)
             {
                 this.vd[i] = Vector3.Lerp(this.wfa.vertices[from].array[i], this.wfa.vertices[to].array[i], t);
             }
         }
         else if (tt == 0f)
         {
-            for (int j = 0; j < num; j++)
+            for (int j = 0; j < vertexCount; j++)
             {
                 this.vd[j] = Vector3.Lerp(this.wfa0.vertices[from0].array[j], this.wfa0.vertices[to0].array[j], t0);
             }
         }
         else
         {
-            for (int k = 0; k < num; k++)
+            for (int k = 0; k < vertexCount; k++)
             {
                 this.vd[k] = Vector3.Lerp(Vector3.Lerp(this.wfa0.vertices[from0].array[k], this.wfa0.vertices[to0].array[k], t0), Vector3.Lerp(this.wfa.vertices[from].array[k], this.wfa.vertices[to].array[k], t), tt);
             }

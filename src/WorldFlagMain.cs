@@ -84,17 +84,17 @@ public class WorldFlagMain : MonoBehaviour
             return null;
         }
         Texture texture = null;
-        int num = 0;
+        int sheet = 0;
         // Indexes past one sheet move onto the next texture; index 30 with 24 cells per sheet
         // selects texture 1.
         while (idx >= count)
         {
             idx -= count;
-            num++;
+            sheet++;
         }
-        if (num < textures.Length)
+        if (sheet < textures.Length)
         {
-            texture = textures[num];
+            texture = textures[sheet];
         }
         if (texture != null)
         {
@@ -116,9 +116,9 @@ public class WorldFlagMain : MonoBehaviour
         }
         // Cells are numbered row by row from the top; index 5 gives row 1, column 1, with V
         // measured up from the bottom.
-        float num = Mathf.Floor(idx / dx);
-        float num2 = idx - (num * dx);
-        return new Vector2(num2 * _scale.x, dy * _scale.y - (num + 1f) * _scale.y);
+        float row = Mathf.Floor(idx / dx);
+        float column = idx - (row * dx);
+        return new Vector2(column * _scale.x, dy * _scale.y - (row + 1f) * _scale.y);
     }
 
     public int IndexOfISO(string code)
