@@ -453,7 +453,7 @@ public class ActionBar : MonoBehaviour
     /// </summary>
     private void OnButtonClick(GUIContent button)
     {
-        string command = (string)button.tooltip;
+        string command = button.tooltip;
         Kernel.LogInfo("On button click <" + command + ">");
         errorVisible = false;
         if (command == "fullscreen") {

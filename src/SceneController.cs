@@ -266,7 +266,7 @@ public class SceneController : MonoBehaviour {
                 && (touchPhase == TouchPhase.Began || touchBeganAt == TouchBeganAt.Days))
             {
                 // begin touch on days panel
-                selectedDay = (float)touchPosition.x / ((float)Screen.width) * 4;
+                selectedDay = touchPosition.x / Screen.width * 4;
                 touchBeganAt = TouchBeganAt.Days;
             }
             else

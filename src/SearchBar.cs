@@ -330,7 +330,7 @@ public class SearchBar : MonoBehaviour
     void OnGUI()
     {
         // assuming portrait orientation
-        aspectFactor = (float)Screen.width / size.width;
+        aspectFactor = Screen.width / size.width;
         aspectVector.Set(aspectFactor, aspectFactor, 1.0f);
         GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, aspectVector);
         GUI.BeginGroup(position);

@@ -27,7 +27,7 @@ public class TabControl : MonoBehaviour
 
     public void onPanelGUI()
     {
-        float aspectFactor = (float)Screen.width / size.width;
+        float aspectFactor = Screen.width / size.width;
         // Panel height in screen pixels, e.g. 200 * 1.5 = 300.
         actualPanelHeight = size.height * aspectFactor;
         aspectVector.Set(aspectFactor, aspectFactor, 1);

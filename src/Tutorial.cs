@@ -257,7 +257,7 @@ public class Tutorial : MonoBehaviour
             Press();
             yield return new WaitForSeconds(0.2f);
             MoveTo(screenWidth * .1f, ScreenHeight / 2);
-            sceneController.SetSelectedDay((float)sceneController.selectedDay + 0.8f);
+            sceneController.SetSelectedDay(sceneController.selectedDay + 0.8f);
             yield return new WaitForSeconds(1f);
             Release();
             yield return new WaitForSeconds(0.2f);
@@ -280,7 +280,7 @@ public class Tutorial : MonoBehaviour
         yield return new WaitForSeconds(0.2f);
         MoveTo(screenWidth * .9f, ScreenHeight / 2);
         // A left-to-right swipe moves the day back by 0.8.
-        sceneController.SetSelectedDay((float)sceneController.selectedDay - 0.8f);
+        sceneController.SetSelectedDay(sceneController.selectedDay - 0.8f);
         yield return new WaitForSeconds(1f);
         Release();
         yield return new WaitForSeconds(0.2f);

@@ -58,19 +58,19 @@ public class Weather {
 		var thunder = wh.getInt(IWeatherForSingleDate.tint_param.thunder);
 		// Probabilities arrive as whole percents and are stored as 0..1, e.g. 40 becomes 0.4; a
 		// missing value stays null rather than becoming zero.
-		stormN = thunder.HasValue ? (float?)((float)thunder.Value / 100.0f) : null;
+		stormN = thunder.HasValue ? (float?)(thunder.Value / 100.0f) : null;
 
 		var fog = wh.getInt(IWeatherForSingleDate.tint_param.fog);
-		fogN = fog.HasValue ? (float?)((float)fog.Value / 100.0f) : null;
+		fogN = fog.HasValue ? (float?)(fog.Value / 100.0f) : null;
 
 		var rain = wh.getInt(IWeatherForSingleDate.tint_param.rain);
-		rainN = rain.HasValue ? (float?)((float)rain.Value / 100.0f) : null;
+		rainN = rain.HasValue ? (float?)(rain.Value / 100.0f) : null;
 
 		var snow = wh.getInt(IWeatherForSingleDate.tint_param.snow);
-		snowN = snow.HasValue ? (float?)((float)snow.Value / 100.0f) : null;
+		snowN = snow.HasValue ? (float?)(snow.Value / 100.0f) : null;
 
 		var ice_pellets = wh.getInt(IWeatherForSingleDate.tint_param.ice_pellets);
-		iceN = ice_pellets.HasValue ? (float?)((float)ice_pellets.Value / 100.0f) : null;
+		iceN = ice_pellets.HasValue ? (float?)(ice_pellets.Value / 100.0f) : null;
 
 		cloudiness = get_cloudness(wh.getInt(IWeatherForSingleDate.tint_param.cloudcover));
 		WeatherUtils.convertToStrings(this);
@@ -138,23 +138,23 @@ public class Weather {
 
 		var thunder1 = wc_nearest.getInt(IWeatherForSingleDate.tint_param.thunder);
 		var thunder2 = wc_nearest2.getInt(IWeatherForSingleDate.tint_param.thunder);
-		stormN = get_average(delta_utc_seconds, delta_utc_seconds2, thunder1.HasValue ? (float?)((float)thunder1.Value / 100.0f) : null, thunder2.HasValue ? (float?)((float)thunder2.Value / 100.0f) : null);
+		stormN = get_average(delta_utc_seconds, delta_utc_seconds2, thunder1.HasValue ? (float?)(thunder1.Value / 100.0f) : null, thunder2.HasValue ? (float?)(thunder2.Value / 100.0f) : null);
 
 		var fog1 = wc_nearest.getInt(IWeatherForSingleDate.tint_param.fog);
 		var fog2 = wc_nearest2.getInt(IWeatherForSingleDate.tint_param.fog);
-		fogN = get_average(delta_utc_seconds, delta_utc_seconds2, fog1.HasValue ? (float?)((float)fog1.Value / 100.0f) : null, fog2.HasValue ? (float?)((float)fog2.Value / 100.0f) : null);
+		fogN = get_average(delta_utc_seconds, delta_utc_seconds2, fog1.HasValue ? (float?)(fog1.Value / 100.0f) : null, fog2.HasValue ? (float?)(fog2.Value / 100.0f) : null);
 
 		var rain1 = wc_nearest.getInt(IWeatherForSingleDate.tint_param.rain);
 		var rain2 = wc_nearest2.getInt(IWeatherForSingleDate.tint_param.rain);
-		rainN = get_average(delta_utc_seconds, delta_utc_seconds2, rain1.HasValue ? (float?)((float)rain1.Value / 100.0f) : null, rain2.HasValue ? (float?)((float)rain2.Value / 100.0f) : null);
+		rainN = get_average(delta_utc_seconds, delta_utc_seconds2, rain1.HasValue ? (float?)(rain1.Value / 100.0f) : null, rain2.HasValue ? (float?)(rain2.Value / 100.0f) : null);
 
 		var snow1 = wc_nearest.getInt(IWeatherForSingleDate.tint_param.snow);
 		var snow2 = wc_nearest2.getInt(IWeatherForSingleDate.tint_param.snow);
-		snowN = get_average(delta_utc_seconds, delta_utc_seconds2, snow1.HasValue ? (float?)((float)snow1.Value / 100.0f) : null, snow2.HasValue ? (float?)((float)snow2.Value / 100.0f) : null);
+		snowN = get_average(delta_utc_seconds, delta_utc_seconds2, snow1.HasValue ? (float?)(snow1.Value / 100.0f) : null, snow2.HasValue ? (float?)(snow2.Value / 100.0f) : null);
 
 		var ice1 = wc_nearest.getInt(IWeatherForSingleDate.tint_param.ice_pellets);
 		var ice2 = wc_nearest2.getInt(IWeatherForSingleDate.tint_param.ice_pellets);
-		iceN = get_average(delta_utc_seconds, delta_utc_seconds2, ice1.HasValue ? (float?)((float)ice1.Value / 100.0f) : null, ice2.HasValue ? (float?)((float)ice2.Value / 100.0f) : null);
+		iceN = get_average(delta_utc_seconds, delta_utc_seconds2, ice1.HasValue ? (float?)(ice1.Value / 100.0f) : null, ice2.HasValue ? (float?)(ice2.Value / 100.0f) : null);
 
 		cloudiness = get_cloudness(get_average(delta_utc_seconds, delta_utc_seconds2, wc_nearest.getInt(IWeatherForSingleDate.tint_param.cloudcover), wc_nearest2.getInt(IWeatherForSingleDate.tint_param.cloudcover)));
 

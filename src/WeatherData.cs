@@ -377,7 +377,6 @@ public class WeatherData : MonoBehaviour
         {
             //такого быть не должно - значит ошибка в _WeatherManager.getResults();
             Kernel.LogInfo("load_weather_data.3");
-            wd = null;
         }
         Kernel.LogInfo("load_weather_data.4");
         // A missing result is replaced by an empty stub for the location so the day array is still

@@ -60,9 +60,8 @@ namespace TALROVEX
                                                 KeyValuePair<WeatherIcons, WeatherIcons>? pair = global::TALROVEX.WeatherCodeIcon.getDayAndNightIconsByWeatherCode(global::TALROVEX.WeatherCodeIcon.getInterlalCode((int)(jWeatherCode)));
                                                 if (pair != null)
                                                 {
-                                                    var pair1 = pair.Value;
                                                     // Only the day icon (Key) is used for the summary.
-                                                    wc = pair1.Key;
+                                                    wc = pair.Value.Key;
                                                 }
                                             }
                                             break;                                        

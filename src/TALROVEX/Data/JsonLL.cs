@@ -83,7 +83,7 @@ namespace TALROVEX.Data
                                     jprovider == null ? global::TALROVEX.Providers.tproviders.DEFAULT : (global::TALROVEX.Providers.tproviders)int.Parse(jprovider),
                                     JsonUtils.to_string(jitem, JTAG_SPECIAL),
                                     JsonUtils.to_string(jitem, JTAG_ORIGIN),
-                                    jflags == null ? default(long) : (long)long.Parse(jflags)
+                                    jflags == null ? default(long) : long.Parse(jflags)
                                     );
                                 list.Add(li);
                             }

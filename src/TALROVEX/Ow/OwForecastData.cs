@@ -38,9 +38,8 @@ namespace TALROVEX.Ow
             if (hours.Count > 0)
             {
                 int i = 0;
-                // The STR_DateTime column of each reading holds a Unix timestamp in seconds as text; a
-                // non-numeric value makes long.Parse throw.
-                DateTime tcurrent = DateTimeUtils.getDateTimeFromUnixTimestamp(long.Parse(hours[0].getString(OwWeatherForDayParser.STR_DateTime)));
+                // The STR_DateTime column of each reading holds a Unix timestamp in seconds as text;
+                // a non-numeric value makes long.Parse throw.
                 while (i < hours.Count)
                 {
                     // Scans forward from i until the date changes, so [i, j) is a run of readings

@@ -63,9 +63,8 @@ namespace TALROVEX.Ow
 
             var dict = new Dictionary<int, IWeatherForSingleDate>();
 
-            var fdCC = fd;
             // A missing UTC offset is treated as zero hours.
-            IWeatherForSingleDate current = new OwWeatherCurrentConditions(fdCC, location.UtcOffset.HasValue ? location.UtcOffset.Value : 0);
+            IWeatherForSingleDate current = new OwWeatherCurrentConditions(fd, location.UtcOffset.HasValue ? location.UtcOffset.Value : 0);
 
             for (int i = 0; i < fd.getCountDays(); i++)
             {
