@@ -317,8 +317,8 @@ public class SceneController : MonoBehaviour {
             float howMuchClip = (!actionBar.searchBarVisible && weatherData.wasLoaded) ? 1 : -11;
             verticalRotation = Mathf.Clamp(verticalRotation, -45, howMuchClip);
             
-            // Half an hour (1/48 day) ahead of now leaves live-time mode; line 325 re-enters it
-            // below the same mark.
+            // Half an hour (1/48 day) ahead of now leaves live-time mode; the check after this
+            // block re-enters it below the same mark.
             if (selectedDay > currentTimeInDays + 1f / 48)
             {
                 currentTimeMode = false;
