@@ -1,4 +1,4 @@
-// Issue 4, jobs 1-5: the Weather scene's controls (units, fullscreen, back key, menu, info panel taps),
+// The Weather scene's controls (units, fullscreen, back key, menu, info panel taps),
 // driven through the runner as a person uses them on the phone.
 using System;
 using System.Globalization;

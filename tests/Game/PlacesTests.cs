@@ -1,4 +1,4 @@
-// Issue 5's jobs through the runner: search and add a place, choose one, a real place's weather, refresh,
+// Through the runner: search and add a place, choose one, a real place's weather, refresh,
 // remove, the current location and the place list changed on the phone, with the loaders' status and error
 // paths as the game shows them (searching box, cancel, not found, offline, no position).
 using System;

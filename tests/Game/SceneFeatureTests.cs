@@ -1,4 +1,4 @@
-// The Weather scene's landmarks, flag, billing, phone notifications, the other scenes and the debug overlay (issue 4, jobs 6-10),
+// The Weather scene's landmarks, flag, billing, phone notifications, the other scenes and the debug overlay,
 // played through the runner as a person would.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Issue 3's jobs through the runner: the start on the demo city, the first-run tour, the time scrub
+// Through the runner: the start on the demo city, the first-run tour, the time scrub
 // and the locked fourth day, with the rules they rest on (the scene following the selected hour's
 // weather and time of day, the lock lifted by PRO, the tour stopped by a touch).
 using System;
